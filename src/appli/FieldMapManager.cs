@@ -1,0 +1,607 @@
+#define TRACE
+using appli;
+using appli.menuGUI;
+using appli.objectBase;
+using appli.scene;
+using appli.surface;
+using mySystem.lib.counter;
+using mySystem.lib.geom;
+using mySystem.ui;
+using mySystem.util;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+namespace appli
+{
+    namespace resource
+    {
+        public partial class FieldMapManager
+        {
+            private ObjectBase createCardEffectBalloon(Vector2D pos)
+            {
+                ObjectBase objectBase = new ObjectBase(ObjectBase.OBJ_TYPE_COL_ICON_ANIME);
+                int[] cellLocation = AppData.getCellLocation(pos.x + MapChip2.CHIP_SIZE_W / 2, pos.y + MapChip2.CHIP_SIZE_H / 2, null);
+                objectBase.drawInfo.x = cellLocation[0] * MapChip2.STEP_X - cellLocation[1] * MapChip2.STEP_X;
+                objectBase.drawInfo.y = cellLocation[1] * MapChip2.STEP_Y + cellLocation[0] * MapChip2.STEP_Y;
+                objectBase.drawInfo.x += 15;
+                objectBase.drawInfo.y -= 10;
+                objectBase.moveIconDelayFrame_ = 15;
+                objectBase.moveIconWaitTime = 0;
+                objectBase.moveIconDivRate_ = 20;
+                objectBase.moveIconDrawFlag = false;
+                return objectBase;
+            }
+            private void checkConnectPanel(MapChip2 chip, bool unConnect)
+            {
+                List<object> list = new List<object>();
+                int[] cellLocation = AppData.getCellLocation(chip.pos.x + MapChip2.CHIP_SIZE_W / 2, chip.pos.y + MapChip2.CHIP_SIZE_H / 2, null);
+                searchConnectChip(list, chip.connectID, cellLocation[0], cellLocation[1]);
+                initSearchFlag();
+                for (int i = 0; i < list.Count; i++)
+                {
+                    MapChip2 mapChip = (MapChip2)list[i];
+                    mapChip.connectCheckNum = i;
+                }
+                for (int j = 0; j < this.ap_.changeList.Length; j++)
+                {
+                    for (int k = 0; k < list.Count; k++)
+                    {
+                        MapChip2 mapChip = (MapChip2)list[k];
+                        int num = MapChip2.connectCheck(list, mapChip, this.ap_.changeList[j]);
+                        if (num != AppData.ERR_NUM)
+                        {
+                            this.cardChangeType_ = FieldMapManager.CARD_CHANGE_TYPE_CONNECT;
+                            this.cardChangeScrNum_ = j;
+                            this.cardEffectBalloon_.Add(this.createCardEffectBalloon(mapChip.pos));
+                            if (num == 26)
+                            {
+                                num = 33;
+                            }
+                            mapChip.init(num);
+                            if (AppData.DEBUG_PRINT)
+                            {
+                                Log.println("type=" + mapChip.chipType);
+                            }
+                            mapChip.defType = MapChip2.getImgIDtoDefType(mapChip.chipType);
+                        }
+                    }
+                }
+                for (int l = 0; l < list.Count; l++)
+                {
+                    MapChip2 mapChip = (MapChip2)list[l];
+                    mapChip.connectCheckNum = 0;
+                }
+                for (int m = 0; m < this.mapData.Length; m++)
+                {
+                    for (int n = 0; n < this.mapData[m].Length; n++)
+                    {
+                        if (this.mapData[m][n].connectID != -1 && this._getMagicSquareRange(this.mapData[m][n].connectID, n, m) != null)
+                        {
+                            if (this.mapData[m][n].chipType != 44)
+                            {
+                                this.waterConnectType_ = WATER_CONNECT_TYPE_LAKE;
+                                this.waterConnectNum_ = 4;
+                                this.mapData[m][n].init(44);
+                                this.mapData[m][n].fishingAreaType = MapChip2.FISHING_AREA_TYPE_LAKE;
+                                this.cardEffectBalloon_.Add(this.createCardEffectBalloon(this.mapData[m][n].pos));
+                                this.mapData[m][n + 1].init(46);
+                                this.mapData[m][n + 1].fishingAreaType = MapChip2.FISHING_AREA_TYPE_LAKE;
+                                this.cardEffectBalloon_.Add(this.createCardEffectBalloon(this.mapData[m][n + 1].pos));
+                                this.mapData[m + 1][n].init(45);
+                                this.mapData[m + 1][n].fishingAreaType = MapChip2.FISHING_AREA_TYPE_LAKE;
+                                this.cardEffectBalloon_.Add(this.createCardEffectBalloon(this.mapData[m + 1][n].pos));
+                                this.mapData[m + 1][n + 1].init(47);
+                                this.mapData[m + 1][n + 1].fishingAreaType = MapChip2.FISHING_AREA_TYPE_LAKE;
+                                this.cardEffectBalloon_.Add(this.createCardEffectBalloon(this.mapData[m + 1][n + 1].pos));
+                            }
+                        }
+                    }
+                }
+                for (int num3 = 0; num3 < this.mapData.Length; num3++)
+                {
+                    for (int num4 = 0; num4 < this.mapData[num3].Length; num4++)
+                    {
+                        if (this.mapData[num3][num4].defType == MapChip2.DEF_TYPE_FISHING_AREA)
+                        {
+                            List<object> list2 = new List<object>();
+                            this.searchConnectChip(list2, this.mapData[num3][num4].connectID, num4, num3);
+                            this.initSearchFlag();
+                            int num5 = 0;
+                            int num6 = 0;
+                            for (int num7 = 0; num7 < list2.Count; num7++)
+                            {
+                                MapChip2 mapChip = (MapChip2)list2[num7];
+                                if (mapChip.defType == MapChip2.DEF_TYPE_FISHING_AREA && mapChip.fishingAreaType == MapChip2.FISHING_AREA_TYPE_LAKE)
+                                {
+                                    num5++;
+                                }
+                                if (mapChip.defType == MapChip2.DEF_TYPE_FISHING_AREA && mapChip.fishingAreaType == MapChip2.FISHING_AREA_TYPE_LARGE_RIVER)
+                                {
+                                    num6++;
+                                }
+                            }
+                            if (num5 < 4)
+                            {
+                                for (int num8 = 0; num8 < list2.Count; num8++)
+                                {
+                                    MapChip2 mapChip = (MapChip2)list2[num8];
+                                    if (mapChip.defType == MapChip2.DEF_TYPE_FISHING_AREA && mapChip.fishingAreaType == MapChip2.FISHING_AREA_TYPE_LAKE)
+                                    {
+                                        if (AppData.DEBUG_PRINT)
+                                        {
+                                            Console.WriteLine("break lake init");
+                                        }
+                                        mapChip.init(32);
+                                        mapChip.fishingAreaType = MapChip2.FISHING_AREA_TYPE_POND;
+                                    }
+                                }
+                            }
+                            if (num6 < 4)
+                            {
+                                for (int num9 = 0; num9 < list2.Count; num9++)
+                                {
+                                    MapChip2 mapChip = (MapChip2)list2[num9];
+                                    if (mapChip.defType == MapChip2.DEF_TYPE_FISHING_AREA && mapChip.fishingAreaType == MapChip2.FISHING_AREA_TYPE_LARGE_RIVER)
+                                    {
+                                        if (AppData.DEBUG_PRINT)
+                                        {
+                                            Console.WriteLine("break lake init");
+                                        }
+                                        mapChip.init(32);
+                                        mapChip.fishingAreaType = MapChip2.FISHING_AREA_TYPE_POND;
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+                this.initSearchFlag();
+                for (int num10 = 0; num10 < this.mapData.Length; num10++)
+                {
+                    for (int num11 = 0; num11 < this.mapData[num10].Length; num11++)
+                    {
+                        if (this.mapData[num10][num11].defType == MapChip2.DEF_TYPE_FISHING_AREA)
+                        {
+                            List<object> list3 = new List<object>();
+                            this.searchEqualDefTypeChip(list3, MapChip2.DEF_TYPE_FISHING_AREA, this.mapData[num10][num11].connectID, num11, num10);
+                            this.refreshWaterWay(list3);
+                        }
+                    }
+                }
+                this.initSearchFlag();
+                for (int num12 = 0; num12 < this.mapData.Length; num12++)
+                {
+                    for (int num13 = 0; num13 < this.mapData[num12].Length; num13++)
+                    {
+                        if (this.mapData[num12][num13].connectID == -1 && this.mapData[num12][num13].defType == MapChip2.DEF_TYPE_FISHING_AREA && this.mapData[num12][num13].chipType != 33 && this.mapData[num12][num13].chipType != 32)
+                        {
+                            this.cardEffectBalloon_.Add(this.createCardEffectBalloon(this.mapData[num12][num13].pos));
+                            this.mapData[num12][num13].init(32);
+                            this.mapData[num12][num13].fishingAreaType = MapChip2.FISHING_AREA_TYPE_POND;
+                        }
+                    }
+                }
+                list = new List<object>();
+                this.searchConnectChip(list, chip.connectID, cellLocation[0], cellLocation[1]);
+                this.initSearchFlag();
+                int num14 = -1;
+                for (int num15 = 0; num15 < list.Count; num15++)
+                {
+                    MapChip2 mapChip = (MapChip2)list[num15];
+                    if (mapChip.defType == MapChip2.DEF_TYPE_FISHING_AREA)
+                    {
+                        num14++;
+                    }
+                }
+                for (int num16 = 0; num16 < list.Count; num16++)
+                {
+                    MapChip2 mapChip = (MapChip2)list[num16];
+                    if (mapChip.defType == MapChip2.DEF_TYPE_FISHING_AREA)
+                    {
+                        mapChip.fishingAreaLv = num14;
+                        if (num14 == 3 && mapChip.fishingAreaType == MapChip2.FISHING_AREA_TYPE_RIVER)
+                        {
+                            mapChip.init(mapChip.chipType);
+                            this.waterConnectType_ = FieldMapManager.WATER_CONNECT_TYPE_BIG_RIVER;
+                            this.waterConnectNum_ = 4;
+                            mapChip.fishingAreaType = MapChip2.FISHING_AREA_TYPE_LARGE_RIVER;
+                        }
+                    }
+                }
+                for (int num17 = 0; num17 < this.mapData.Length; num17++)
+                {
+                    for (int num18 = 0; num18 < this.mapData[num17].Length; num18++)
+                    {
+                        if (this.mapData[num17][num18].defType == MapChip2.DEF_TYPE_FISHING_AREA && !this.mapData[num17][num18].searchFindFlag)
+                        {
+                            List<object> list4 = new List<object>();
+                            this.searchEqualDefTypeChip(list4, MapChip2.DEF_TYPE_FISHING_AREA, this.mapData[num17][num18].connectID, num18, num17);
+                            if (AppData.DEBUG_PRINT)
+                            {
+                                Console.WriteLine("size=" + list4.Count);
+                            }
+                            if (0 < list4.Count)
+                            {
+                                int num19 = 0;
+                                for (int num20 = 0; num20 < list4.Count; num20++)
+                                {
+                                    MapChip2 mapChip = (MapChip2)list4[num20];
+                                    if (mapChip.fishingAreaParent == AppData.YES)
+                                    {
+                                        num19++;
+                                    }
+                                }
+                                if (num19 <= 0)
+                                {
+                                    for (int num21 = 0; num21 < list4.Count; num21++)
+                                    {
+                                        MapChip2 mapChip = (MapChip2)list4[num21];
+                                        if (num21 == 0)
+                                        {
+                                            mapChip.fishingAreaParent = AppData.YES;
+                                        }
+                                        else
+                                        {
+                                            mapChip.fishingAreaParent = AppData.NO;
+                                        }
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                this.mapData[num17][num18].fishingAreaParent = AppData.YES;
+                            }
+                        }
+                    }
+                }
+                this.initSearchFlag();
+                if (unConnect)
+                {
+                    this.waterConnectType_ = AppData.ERR_NUM;
+                }
+            }
+            private void drawUseCard(Graphics g)
+            {
+                if (this.useCardDialog != null)
+                {
+                    this.useCardDialog.draw(g);
+                    return;
+                }
+                int num2 = 6;
+                int num3 = 6;
+                this.panleCamera_.copy(this.curCamera_);
+                this.gc_.setClip(g, FieldMapManager.MAP_VIEW_AREA_X, FieldMapManager.MAP_VIEW_AREA_Y, FieldMapManager.MAP_VIEW_AREA_W, FieldMapManager.MAP_VIEW_AREA_H);
+                MyCanvas.setCamera(new Vector2D(this.camX_ * 4096, this.camY_ * 4096));
+                MyCanvas.useCamera();
+                int scale = g.getScale();
+                g.scale(this.scale_ * this.view_.getScaleRatio() / 100, false);
+                if (this.useCardExeNum_ == FieldMapManager.USE_CARD_SELECT)
+                {
+                    MapChip2 mapChip = this.getMapChip();
+                    if (mapChip != null && mapChip.defType != MapChip2.DEF_TYPE_ROAD)
+                    {
+                        int x = this.arrayPos_.x * MapChip2.STEP_X - this.arrayPos_.y * MapChip2.STEP_X;
+                        int y = this.arrayPos_.y * MapChip2.STEP_Y + this.arrayPos_.x * MapChip2.STEP_Y;
+                        this.drawCursorEffect(g, 0, x + 8, y + 4);
+                        this.gc_.drawImage(g, this.ap_.getCommonImg(AppData.COMMON_IMG_SELECT_PANEL), x + 8, y + 4, 0, 0, 64, 31);
+                    }
+                }
+                if (this.useCardExeNum_ == FieldMapManager.USE_CARD_CONNECT_PANEL || (this.useCardConnectPos_ != null && this.useCardDropCount_ != 0))
+                {
+                    if (this.useCardExeNum_ == FieldMapManager.USE_CARD_CONNECT_PANEL)
+                    {
+                        MapChip2 mapChip2 = this.getMapChip(this.useCardArrayPos_.x, this.useCardArrayPos_.y);
+                        if (mapChip2.defType != MapChip2.DEF_TYPE_ROAD)
+                        {
+                            MapChip2[] angleChip = this.getAngleChip(this.useCardArrayPos_.x, this.useCardArrayPos_.y);
+                            for (int i = 0; i < angleChip.Length; i++)
+                            {
+                                if (angleChip[i] != null && angleChip[i].defType != MapChip2.DEF_TYPE_ROAD)
+                                {
+                                    int[] cellLocation = AppData.getCellLocation(angleChip[i].pos.x + MapChip2.CHIP_SIZE_W / 2, angleChip[i].pos.y + MapChip2.CHIP_SIZE_H / 2, null);
+                                    int x2 = cellLocation[0] * MapChip2.STEP_X - cellLocation[1] * MapChip2.STEP_X;
+                                    int y2 = cellLocation[1] * MapChip2.STEP_Y + cellLocation[0] * MapChip2.STEP_Y;
+                                    this.gc_.drawImage(g, this.ap_.getCommonImg(AppData.COMMON_IMG_SELECT_PANEL), x2 + 8, y2 + 4, 128, 0, 64, 31);
+                                }
+                            }
+                        }
+                    }
+                    if (!this.cardChangeCheck_)
+                    {
+                        if (this.useCardBlinkCount_.countType2() || this.useCardDropCount_ != 0)
+                        {
+                            int src_x = AppData.clampMax(this.useCardDropCount_ / 2, 7);
+                            this.gc_.drawImage(g, this.ap_.getCommonImg(AppData.COMMON_IMG_USE_CARD_2), this.useCardConnectPos_.x / 4096 - num2 - 4, this.useCardConnectPos_.y / 4096 - num3 - 13, src_x * 18, 0, 18, 38);
+                        }
+                        if (this.useCardExeNum_ == FieldMapManager.USE_CARD_CONNECT_PANEL)
+                        {
+                            MapChip2 mapChip = this.getMapChip();
+                            if (mapChip != null && mapChip.defType != MapChip2.DEF_TYPE_ROAD)
+                            {
+                                int x3 = this.arrayPos_.x * MapChip2.STEP_X - this.arrayPos_.y * MapChip2.STEP_X;
+                                int y3 = this.arrayPos_.y * MapChip2.STEP_Y + this.arrayPos_.x * MapChip2.STEP_Y;
+                                this.drawCursorEffect(g, 0, x3 + 8, y3 + 4);
+                                this.gc_.drawImage(g, this.ap_.getCommonImg(AppData.COMMON_IMG_SELECT_PANEL), x3 + 8, y3 + 4, 0, 0, 64, 31);
+                            }
+                        }
+                    }
+                }
+                MyCanvas.setDefDrawArea(g);
+                MyCanvas.unuseCamera();
+                MyCanvas.useCamera();
+                if (!this.cardChangeCheck_)
+                {
+                    if (this.cardEffectBalloon_ == null || (this.cardEffectBalloon_ != null && this.cardEffectBalloon_.Count <= 0))
+                    {
+                        int src_x2 = AppData.clampMax(this.useCardDropCount_ / 2, 7);
+                        this.gc_.drawImage(g, this.ap_.getCommonImg(AppData.COMMON_IMG_USE_CARD_2), this.cursorX_ - num2 - 4, this.cursorY_ - num3 - 13, src_x2 * 18, 0, 18, 38);
+                        if (!this.currentChipIsCardUsable())
+                        {
+                            this.gc_.drawImage(g, this.ap_.getCommonImg(AppData.COMMON_IMG_CURSOR_NO), this.cursorX_ - num2 - 5, this.cursorY_ - num3 + 1);
+                        }
+                    }
+                }
+                if (this.useCardExeNum_ == FieldMapManager.USE_CARD_CARD_DROP && FieldMapManager.USE_CARD_DROP_WAIT <= this.useCardDropCount_)
+                {
+                    for (int j = 0; j < this.cardEffectList_.Count; j++)
+                    {
+                        ObjectBase objectBase = (ObjectBase)this.cardEffectList_[j];
+                        objectBase.drawAnime(g, this.ap_.getCommonImg(), AppData.cardEffectAnime[0], objectBase.drawInfo.x, objectBase.drawInfo.y);
+                    }
+                }
+                if (this.cardEffectBalloon_ != null)
+                {
+                    for (int k = 0; k < this.cardEffectBalloon_.Count; k++)
+                    {
+                        ObjectBase objectBase = (ObjectBase)this.cardEffectBalloon_[k];
+                        if (objectBase.objType == ObjectBase.OBJ_TYPE_COL_ICON_ANIME && objectBase.moveIconDrawFlag)
+                        {
+                            int num4 = 0;
+                            if (0 < objectBase.moveIconWaitTime)
+                            {
+                                int num5 = 360 / objectBase.moveIconWaitTime;
+                                num5 *= objectBase.moveIconWaitCount;
+                                num4 = 1 * MyCanvas.sin(num5 - 90) / 10000;
+                            }
+                            this.gc_.drawImage(g, this.ap_.getCommonImg(AppData.COMMON_IMG_BALLOON), objectBase.drawInfo.x, objectBase.getMoveIconHeight(0) + num4, 0, 0, 50, 20);
+                        }
+                    }
+                }
+                g.scale(scale);
+                MyCanvas.unuseCamera();
+                if (this.useCardExeNum_ == FieldMapManager.USE_CARD_SELECT || this.useCardExeNum_ == FieldMapManager.USE_CARD_CONNECT_PANEL)
+                {
+                    this.drawUpBarPanelInfo(g, this.getMapChip(), true);
+                }
+                MyCanvas.setDefDrawArea(g);
+            }
+            private List<object> _getMagicSquareRange(int connectID, int px, int py)
+            {
+                int num = MapChip2.connectPanel[0].Length;
+                int num2 = MapChip2.connectPanel[0][0].Length;
+                Vector2D[][] array = new Vector2D[num][];
+                for (int i = 0; i < array.Length; i++)
+                {
+                    array[i] = new Vector2D[num2];
+                }
+                List<object> list = new List<object>();
+                for (int j = 0; j < num; j++)
+                {
+                    for (int k = 0; k < num2; k++)
+                    {
+                        if (this.mapArrayRangeCheck(px + k, py + j) && this.mapData[py + j][px + k].connectID == connectID && this.mapData[py + j][px + k].defType == MapChip2.DEF_TYPE_FISHING_AREA)
+                        {
+                            array[j][k] = new Vector2D(px + k, py + j);
+                        }
+                    }
+                }
+                int num3 = 0;
+                for (int l = 0; l < num; l++)
+                {
+                    for (int m = 0; m < num2; m++)
+                    {
+                        if (MapChip2.connectPanel[0][l][m] == 1 && array[l][m] != null)
+                        {
+                            num3++;
+                            list.Add(this.mapData[array[l][m].y][array[l][m].x]);
+                        }
+                    }
+                }
+                int num4 = 0;
+                for (int n = 0; n < MapChip2.connectPanel[0].Length; n++)
+                {
+                    for (int num5 = 0; num5 < MapChip2.connectPanel[0][n].Length; num5++)
+                    {
+                        num4 += MapChip2.connectPanel[0][n][num5];
+                    }
+                }
+                if (num3 == num4)
+                {
+                    return list;
+                }
+                return null;
+            }
+            private bool mapArrayRangeCheck(int x, int y)
+            {
+                if (-1 < y && y < this.mapData.Length && -1 < x && x < this.mapData[y].Length && this.mapData[y][x] != null && this.mapData[y][x].unLockState == MapChip2.UNLOCK_STATE_OFF)
+                {
+                    return true;
+                }
+                return false;
+            }
+            private void deleteOfficeService()
+            {
+                this.selectPanel_.setInfoOffice.RemoveAt(this.officeFocus_);
+                this.officeList_ = new List<object>();
+                for (int i = 0; i < this.ap_.player.openService.Length; i++)
+                {
+                    if (this.ap_.player.openService[i] == AppData.YES)
+                    {
+                        int num2 = 0;
+                        for (int j = 0; j < this.selectPanel_.setInfoOffice.Count; j++)
+                        {
+                            int[] array = (int[])this.selectPanel_.setInfoOffice[j];
+                            if (array[0] == i)
+                            {
+                                num2++;
+                            }
+                        }
+                        if (num2 == 0)
+                        {
+                            this.officeList_.Add(new int[]
+                            {
+                            i
+                            });
+                        }
+                    }
+                }
+                this.officeExeNum_ = FieldMapManager.OFFICE_SELECT;
+                this.selectMapChipDialog = null;
+            }
+            private void deleteHotelCook()
+            {
+                this.selectPanel_.setHotelInfo.RemoveAt(this.hotelSelectFocus_);
+                this.initHotelList();
+                this.hotelProExeNum_ = FieldMapManager.HOTEL_SELECT;
+                this.selectMapChipDialog = null;
+            }
+            private void initSelectMapChip()
+            {
+                this.selectPanelPos_ = new Vector2D(this.arrayPos_);
+                this.selectPanel_ = this.getParentPanel(this.selectPanelPos_.x, this.selectPanelPos_.y);
+                if (this.selectPanel_ == null)
+                {
+                    this.selectPanel_ = this.getMapChip(this.selectPanelPos_.x, this.selectPanelPos_.y);
+                }
+                List<object> list = new List<object>();
+                this.searchConnectChip(list, this.selectPanel_.connectID, this.selectPanelPos_.x, this.selectPanelPos_.y);
+                for (int i = 0; i < this.mapData.Length; i++)
+                {
+                    for (int j = 0; j < this.mapData[i].Length; j++)
+                    {
+                        this.mapData[i][j].searchFindFlag = false;
+                    }
+                }
+                int num = 0;
+                for (int k = 0; k < list.Count; k++)
+                {
+                    MapChip2 mapChip = (MapChip2)list[k];
+                    if (this.selectPanel_.Apos.x != mapChip.Apos.x || this.selectPanel_.Apos.y != mapChip.Apos.y)
+                    {
+                        if ((mapChip.defType == MapChip2.DEF_TYPE_FISHING_AREA && mapChip.fishingAreaParent == AppData.YES) || mapChip.defType != MapChip2.DEF_TYPE_FISHING_AREA)
+                        {
+                            num += this.ap_.panelEventList[mapChip.getEventType()].connectAddParam;
+                        }
+                    }
+                    mapChip.newFishBalloonCount = 0;
+                    mapChip.cardBalloonCount = 0;
+                }
+                this.selectPanelConnectAddRatio_ = num;
+                if (this.selectPanel_.chipType == 31)
+                {
+                    this.deleteStewardWindow(ObjectBase.HITUJI_TALK_TYPE_CARD_BIRTH);
+                    this.selectPanel_.newFishBalloonCount = 0;
+                    this.selectPanel_.cardBalloonCount = 0;
+                    this.selectMapCommand_ = new int[3][];
+                    for (int l = 0; l < this.selectMapCommand_.Length; l++)
+                    {
+                        this.selectMapCommand_[l] = new int[2];
+                    }
+                    this.selectMapCommand_[0][0] = FieldMapManager.COMMAND_GO_FISHING_AREA;
+                    this.selectMapCommand_[0][1] = AppData.YES;
+                    this.selectMapCommand_[1][0] = FieldMapManager.COMMAND_CHANGE_FISH;
+                    this.selectMapCommand_[1][1] = AppData.YES;
+                    this.selectMapCommand_[2][0] = FieldMapManager.COMMAND_ADD_FOOD;
+                    this.selectMapCommand_[2][1] = AppData.YES;
+                }
+                else
+                {
+                    if (this.selectPanel_.defType == MapChip2.DEF_TYPE_FISHING_AREA)
+                    {
+                        this.deleteStewardWindow(ObjectBase.HITUJI_TALK_TYPE_CARD_BIRTH);
+                        this.selectPanel_.newFishBalloonCount = 0;
+                        this.selectPanel_.cardBalloonCount = 0;
+                        if (this.ap_.checkExeEvent(AppData.EVENT_SELECT_LAKE))
+                        {
+                            this.ap_.exeFixedEvent(AppData.EVENT_SELECT_LAKE);
+                        }
+                        this.selectMapCommand_ = new int[4][];
+                        for (int m = 0; m < this.selectMapCommand_.Length; m++)
+                        {
+                            this.selectMapCommand_[m] = new int[2];
+                        }
+                        this.selectMapCommand_[0][0] = FieldMapManager.COMMAND_GO_FISHING_AREA;
+                        this.selectMapCommand_[0][1] = AppData.YES;
+                        this.selectMapCommand_[1][0] = FieldMapManager.COMMAND_WORK;
+                        this.selectMapCommand_[1][1] = AppData.YES;
+                        this.selectMapCommand_[2][0] = FieldMapManager.COMMAND_CHANGE_FISH;
+                        this.selectMapCommand_[2][1] = AppData.YES;
+                        this.selectMapCommand_[3][0] = FieldMapManager.COMMAND_ADD_FOOD;
+                        this.selectMapCommand_[3][1] = AppData.YES;
+                        return;
+                    }
+                    if (this.selectPanel_.defType == MapChip2.DEF_TYPE_HOTEL)
+                    {
+                        this.selectMapCommand_ = new int[1][];
+                        for (int n = 0; n < this.selectMapCommand_.Length; n++)
+                        {
+                            this.selectMapCommand_[n] = new int[2];
+                        }
+                        this.selectMapCommand_[0][0] = FieldMapManager.COMMAND_CHANGE_SERVICE;
+                        this.selectMapCommand_[0][1] = AppData.YES;
+                        if (this.selectPanel_.setHotelInfo.Count <= 0)
+                        {
+                            this.ap_.subEvent.Add(EventWindow.createTalkWindow(FieldMapManager.PRO_SELECT_MAP_CHIP, -1, string.Empty, FieldMapManager.notDishStr, string.Empty));
+                        }
+                        return;
+                    }
+                    if (this.selectPanel_.defType == MapChip2.DEF_TYPE_GROUND)
+                    {
+                        bool flag = this.selectPanel_.chipType == 0;
+                        int num2;
+                        if (flag)
+                        {
+                            num2 = 1;
+                        }
+                        else
+                        {
+                            num2 = 2;
+                        }
+                        this.selectMapCommand_ = new int[num2][];
+                        for (int num3 = 0; num3 < this.selectMapCommand_.Length; num3++)
+                        {
+                            this.selectMapCommand_[num3] = new int[2];
+                        }
+                        this.selectMapCommand_[0][0] = FieldMapManager.COMMAND_USE_CARD;
+                        this.selectMapCommand_[0][1] = AppData.YES;
+                        if (!flag)
+                        {
+                            this.selectMapCommand_[1][0] = FieldMapManager.COMMAND_WORK;
+                            this.selectMapCommand_[1][1] = AppData.YES;
+                            return;
+                        }
+                    }
+                    else if (this.selectPanel_.defType == MapChip2.DEF_TYPE_INFO_OFFICE)
+                    {
+                        if (this.ap_.checkExeEvent(AppData.EVENT_SELECT_INFO_OFFICE))
+                        {
+                            this.ap_.exeFixedEvent(AppData.EVENT_SELECT_INFO_OFFICE);
+                        }
+                        this.selectMapCommand_ = new int[1][];
+                        for (int num4 = 0; num4 < this.selectMapCommand_.Length; num4++)
+                        {
+                            this.selectMapCommand_[num4] = new int[2];
+                        }
+                        this.selectMapCommand_[0][0] = FieldMapManager.COMMAND_INFO_CHANGE_SERVICE;
+                        this.selectMapCommand_[0][1] = AppData.YES;
+                        if (this.selectPanel_.setInfoOffice.Count <= 0)
+                        {
+                            this.ap_.subEvent.Add(EventWindow.createTalkWindow(FieldMapManager.PRO_SELECT_MAP_CHIP, -1, string.Empty, FieldMapManager.notServiceStr, string.Empty));
+                            return;
+                        }
+                    }
+                }
+            }
+        }
+    }
+}
