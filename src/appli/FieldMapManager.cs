@@ -1,8 +1,6 @@
 #define TRACE
 using appli;
-using appli.menuGUI;
 using appli.objectBase;
-using appli.scene;
 using appli.surface;
 using mySystem.lib.counter;
 using mySystem.lib.geom;

@@ -1,5 +1,4 @@
 using mySystem.ui;
-using appli.archive;
 using appli.resource;
 using form;
 using appli.surface;

@@ -12,7 +12,6 @@ using mySystem.ui;
 using mySystem.surface;
 using mySystem.util;
 using mySystem.common;
-using appli.archive;
 using appli.resource;
 using appli.surface;
 namespace form

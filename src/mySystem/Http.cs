@@ -1,6 +1,5 @@
 using System;
 
-using com.sytero.android.http;
 
 namespace mySystem
 { 

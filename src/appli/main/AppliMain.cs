@@ -5,7 +5,6 @@
  */
 using System;
 using mySystem.ui;
-using mySystem.od;
 using mySystem.util;
 using bririlin.unity.form;
 using form;

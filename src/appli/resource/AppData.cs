@@ -3,7 +3,6 @@ using mySystem.ui;
 using mySystem.util;
 using mySystem.lib.graphics;
 using mySystem.resource;
-using appli.control;
 using appli.objectBase;
 using appli.obj;
 using appli.script;

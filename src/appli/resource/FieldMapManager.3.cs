@@ -5,10 +5,8 @@ using mySystem.lib;
 using mySystem.util;
 using System.Collections.Generic;
 using appli.surface;
-using appli.control;
 using appli.objectBase;
 using appli.script;
-using appli.gadget;
 using appli.resource;
 
 namespace appli.resource {

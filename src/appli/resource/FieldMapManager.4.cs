@@ -4,23 +4,18 @@ using System.Linq;
 
 using mySystem.ui;
 using appli.surface;
-using appli.image;
 using appli.objectBase;
 using appli.script;
 using mySystem.lib.counter;
-using mySystem.io.record;
 using mySystem.lib.geom;
 using appli.resource;
 
 using st = System.String;
 using dl = System.Diagnostics.Debug;
-using cc = mySystem.util.Convert;
 using ag = System.Collections.Generic;
 
 using sc = appli.surface;
-using im = appli.image;
 using ob = appli.objectBase;
-using rc = mySystem.io.record;
 
 namespace appli.resource{
 	//=========================================================================

@@ -14,12 +14,9 @@ using mySystem.lib.geom;
 using mySystem.ui;
 using mySystem.util;
 using appli.script;
-using appli.map;
 using appli.obj;
-using appli.status;
 using appli.objectBase;
 using Sprite = UnityEngine.Sprite;
-using Graphics = mySystem.lib.Graphics;
 using mySystem.lib;
 
 namespace appli.resource

@@ -13,12 +13,9 @@ namespace appli.resource {
     using System;
     using System.Collections.Generic;
     using appli;
-    using appli.aq;
     using appli.obj;
     using appli.objectBase;
     using mySystem;
-    using mySystem.image;
-    using mySystem.parts;
     using mySystem.res;
     using mySystem.ui;
     using mySystem.util;
@@ -126,7 +123,7 @@ namespace appli.resource {
                         this.gc_.setSoftLabel(string.Empty, AppData.STRTBL[AppData.STR_MODORU]);
                         if (this.gc_.getKeyD(MyCanvas.KEY_SOFT_2)) {
                             if (this.selectPanel_.setInfoOffice.Count <= 0) {
-                                this.ap_.subEvent.Add(EventWindow.createTalkWindow(PRO_SELECT_MAP_CHIP, -1, string.Empty, this.notServiceStr, string.Empty));
+                                this.ap_.subEvent.Add(EventWindow.createTalkWindow(PRO_SELECT_MAP_CHIP, -1, string.Empty, notServiceStr, string.Empty));
                             }
 
                             this.officeExeNum_ = OFFICE_END;
@@ -662,7 +659,7 @@ namespace appli.resource {
                         this.gc_.setSoftLabel(string.Empty, AppData.STRTBL[AppData.STR_MODORU]);
                         if (this.gc_.getKeyD(MyCanvas.KEY_SOFT_2)) {
                             if (this.selectPanel_.setHotelInfo.Count <= 0) {
-                                this.ap_.subEvent.Add(EventWindow.createTalkWindow(PRO_SELECT_MAP_CHIP, -1, string.Empty, this.notDishStr, string.Empty));
+                                this.ap_.subEvent.Add(EventWindow.createTalkWindow(PRO_SELECT_MAP_CHIP, -1, string.Empty, notDishStr, string.Empty));
                             }
 
                             this.hotelProExeNum_ = HOTEL_END;

@@ -1,6 +1,4 @@
 using mySystem.ui;
-using appli.control;
-using mySystem.game;
 using appli.script;
 using mySystem.surface;
 using appli.surface;

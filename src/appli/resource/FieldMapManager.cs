@@ -113,7 +113,7 @@ namespace appli.resource {
         }
 
         private void drawMiniMenu(Graphics g) {
-            FormManager formMana = FormManager.getInstance();
+            form.FormManager formMana = form.FormManager.getInstance();
             FormBase topForm = formMana.getTopForm();
             bool menu = false;
             if (topForm.getId() == AppData.FORMID_GAME && proExeNum_ == PRO_MAP_SELECT) {

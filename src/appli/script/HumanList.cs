@@ -4,8 +4,6 @@ using mySystem;
 using mySystem.surface;
 using mySystem.ui;
 using appli.obj;
-using appli.script.human_order_condition;
-using mySystem.string_util;
 
 namespace appli.script
 {

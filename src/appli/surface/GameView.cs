@@ -6,6 +6,7 @@ using System.Collections.Generic;
 namespace appli.surface {
 	public class GameView : SurfaceBase {
 		public const int VALUE_KEY = 0x10000;			// キー入力（同時系）
+		public const int FLAG_RIGHT = VALUE_KEY;		// KEYID_* | FLAG_RIGHT: the key click goes through the top form's setTouchValue
 
 		public const int VALUE_SELECT = 0x20000;		// 選択
 		public const int VALUE_SELMENU = 0x30000;		// メニュー選択
@@ -209,7 +210,7 @@ namespace appli.surface {
 		protected bririlin.unity.ui.IApplication app_;
 		protected MyCanvas canvas_;
 		protected TouchEffectManager effMan_;
-		protected appli.form.FormManager formMan_;
+		protected form.FormManager formMan_;
 		protected Image render_;
 		protected Graphics g_;
 		protected Font font_;
@@ -232,7 +233,7 @@ namespace appli.surface {
 			this.app_ = bririlin.unity.ui.IApplication.getCurrentApp();
 			canvas_ = MyCanvas.getInstance();
 			effMan_ = TouchEffectManager.getInstance();
-			formMan_ = appli.form.FormManager.getInstance();
+			formMan_ = form.FormManager.getInstance();
 			bririlin.unity.ui.IApplication a = bririlin.unity.ui.IApplication.getCurrentApp();
 			setScaleRatio(a.getScaleRatio());
 			font_ = new Font();
@@ -617,8 +618,8 @@ namespace appli.surface {
 				bririlin.unity.form.FormBase frmWrap = formMan_.getTopForm();
 				bririlin.unity.form.FormBase frm = formMan_.getCurrentForm();
 				if ((frmWrap.getId() != frm.getId()) || 		// プッシュスタック
-					(frmWrap.getId() != appli.resource.AppData.FORMID_SUB) || !((appli.form.SubForm)frmWrap).isMenu() ||		// サブメニューでない
-					(frm.getId() != appli.resource.AppData.FORMID_SUB) || !((appli.form.SubForm)frm).isMenu()) {			// サブメニューでない
+					(frmWrap.getId() != appli.resource.AppData.FORMID_SUB) || !((form.SubForm)frmWrap).isMenu() ||		// サブメニューでない
+					(frm.getId() != appli.resource.AppData.FORMID_SUB) || !((form.SubForm)frm).isMenu()) {			// サブメニューでない
 					return null;
 				}
 			}
@@ -954,8 +955,8 @@ namespace appli.surface {
 		/// </summary>
 		protected override void onTouchEvent(TouchEvent e) {
 			TouchComponent tc = e.component;
-			if (formMan_.getTopForm() is appli.form.MyFormBase) {
-				appli.form.MyFormBase frm = (appli.form.MyFormBase)formMan_.getTopForm();
+			if (formMan_.getTopForm() is form.MyFormBase) {
+				form.MyFormBase frm = (form.MyFormBase)formMan_.getTopForm();
 				if (!frm.onTouchEvent(e)) {
 					return;
 				}

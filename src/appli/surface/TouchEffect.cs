@@ -6,7 +6,6 @@
 using System;
 using mySystem.ui;
 using mySystem.surface;
-using mySystem.ui;
 using appli.resource;
 namespace appli.surface
 {

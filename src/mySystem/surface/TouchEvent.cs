@@ -271,4 +271,111 @@ public class TouchComponent {
 		return priority;
 	}
 }
+/// <summary> サーフェスがコンポーネントへ送るタッチイベント。</summary>
+/// <remarks>
+/// type is one code of a single numbering. SurfaceBase creates the raw codes (PUSH_*, DRAG_*,
+/// TOUCH_*, PINCH_*, and 3 and 6 as literals); the TYPE_* names are the same codes under the names
+/// the surfaces and forms react to. A touch value (TouchComponent.value, setTouchValue) carries its
+/// type in the high 16 bits and its value in the low 16 bits; KEY is the type of a key click.
+/// </remarks>
+public class TouchEvent {
+
+	/// <summary> タッチ値の種類: キー入力 (low 16 bits: the key id, clicked as 1 &lt;&lt; id).</summary>
+	public const int KEY = 0x10000;
+
+	/// <summary> The touch began on the component (pressed there, or moved onto it from a start inside it).</summary>
+	public const int PUSH_S = 0;
+	/// <summary> The finger was lifted over the component.</summary>
+	public const int PUSH_C = 1;
+	/// <summary> The finger came onto the component (pressed there or moved onto it).</summary>
+	public const int PUSH_E = 2;
+	/// <summary> Moving over a component whose touch began elsewhere.</summary>
+	public const int DRAG_OVER = 4;
+	/// <summary> Lifted over the component the touch began on (a click).</summary>
+	public const int DRAG_S = 5;
+	/// <summary> Drag by whole grid steps; dx, dy are the steps since the last step.</summary>
+	public const int DRAG_GRID = 7;
+	/// <summary> Drag; dx, dy are the distance from where the touch began.</summary>
+	public const int DRAG_MOVE = 8;
+	/// <summary> Drag over a cell area; dx, dy are the cell under the finger.</summary>
+	public const int DRAG_MOVE_CELL = 9;
+	/// <summary> The touched component was not registered again (it disappeared).</summary>
+	public const int TOUCH_OUT = 10;
+	/// <summary> Two fingers came down on the component.</summary>
+	public const int PINCH_BEGIN = 11;
+	/// <summary> Pinch; pinch is the change of the finger distance.</summary>
+	public const int PINCH_MOVE = 12;
+	/// <summary> Sent every frame while the component stays touched.</summary>
+	public const int TOUCH_MOVE_E = 13;
+
+	public const int TYPE_DOWN = PUSH_S;
+	/// <summary> The finger is over the component: choices follow it.</summary>
+	public const int TYPE_UP = PUSH_E;
+	public const int TYPE_RELEASE = PUSH_C;
+	/// <summary> The touch left the component, lifted or moved off (SurfaceBase's literal 3).</summary>
+	public const int TYPE_OUT = 3;
+	public const int TYPE_CLICK = DRAG_S;
+	/// <summary> A touch that began on the component ended, lifted or moved off (SurfaceBase's literal 6).</summary>
+	public const int TYPE_CANCEL = 6;
+	public const int TYPE_DRAG_UP = DRAG_GRID;
+	public const int TYPE_DRAG_DOWN = DRAG_MOVE_CELL;
+	public const int TYPE_HIDE = TOUCH_OUT;
+
+	/// <summary> 種類。</summary>
+	public int type;
+	/// <summary> 対象のコンポーネント。</summary>
+	public TouchComponent component;
+	/// <summary> 座標（サーフェス内のゲーム単位）。</summary>
+	public int x, y;
+	/// <summary> ドラッグ量。</summary>
+	public int dx, dy;
+	/// <summary> ピンチ量。</summary>
+	public int pinch;
+	/// <summary> ピンチ開始時と現在の２点 {x, y}（ピンチ用イベントのみ）。</summary>
+	public int[][] pinchPointBegin_;
+	public int[][] pinchPointNow_;
+
+	/// <summary>デフォルトコンストラクタ</summary>
+	public TouchEvent() {
+		init();
+	}
+
+	public void init() {
+		type = -1;
+		component = null;
+		x = 0;
+		y = 0;
+		dx = 0;
+		dy = 0;
+		pinch = 0;
+		clearPoints(pinchPointBegin_);
+		clearPoints(pinchPointNow_);
+	}
+
+	private static void clearPoints(int[][] points) {
+		if(points == null) {
+			return;
+		}
+		for(int i=0;i<points.Length;i++) {
+			System.Array.Clear(points[i], 0, points[i].Length);
+		}
+	}
+
+	/// <summary> タッチが続いている間のイベントかどうか。</summary>
+	public bool isPositive() {
+		switch(type) {
+		case PUSH_S:
+		case PUSH_E:
+		case DRAG_OVER:
+		case DRAG_GRID:
+		case DRAG_MOVE:
+		case DRAG_MOVE_CELL:
+		case PINCH_BEGIN:
+		case PINCH_MOVE:
+		case TOUCH_MOVE_E:
+			return true;
+		}
+		return false;
+	}
+}
 }

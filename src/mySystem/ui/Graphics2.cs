@@ -1,6 +1,4 @@
 using UnityEngine;
-using appli.image;
-using mySystem.image;
 using mySystem.ui;
 using appli.surface;
 
@@ -13,7 +11,7 @@ namespace mySystem.ui {
 		public Graphics2() {
 		}
 
-		public void setRenderMode(int op, int srcRatio, int dstRatio) {
+		public override void setRenderMode(int op, int srcRatio, int dstRatio) {
 		}
 	}
 }

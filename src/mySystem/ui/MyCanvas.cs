@@ -5,7 +5,6 @@ using System.Text;
 using java.lang;
 
 using bririlin.unity.ui;
-using appli.graphics;
 using appli.resource;
 using appli.surface;
 
@@ -17,7 +16,6 @@ using System.Xml.Linq;
 using System.Linq;
 
 using form;
-using mySystem.ad;
 using mySystem.common;
 using mySystem.lib.geom;
 using mySystem.lib.graphics;
@@ -515,7 +513,7 @@ public class MyCanvas : Canvas_
         return dialog.show();
     }
 
-    public bool setSoftLabel(int key,string s){
+    public new bool setSoftLabel(int key,string s){
         bool result=false;
         if (key == KEY_SOFT_1 && label_1 != s){
             label_1 = s;
