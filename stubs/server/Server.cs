@@ -3,6 +3,7 @@
 // (regist.php, regist_score.php, ranking.php, get_score.php) in the formats the game reads:
 // every reply is "<!--MC=code,errorUrl,errorText-->" followed by one pack (4-byte big-endian
 // length + data), as mySystem.io.MyConnection expects. Scores are kept in memory (ScoreBoard).
+// The game sends no player name: a player is his uid, and the ranking shows that uid as the name.
 //
 // Standalone: dotnet run --project stubs/server -- <port>
 // In-process:  using (Server s = Server.Start(port)) { ... }   (port 0 = any free port, see Port)
@@ -21,7 +22,10 @@ namespace GameServerStub
 	{
 		// Error codes of the MC header (the game's Http.HTTP_*).
 		public const int HTTP_OK = 0;
+		public const int HTTP_NOMYMENU = -1;
 		public const int HTTP_NG = -98;
+
+		private static readonly string[] CGIS = { "regist.php", "regist_score.php", "ranking.php", "get_score.php" };
 
 		private readonly TcpListener listener_;
 		private readonly ScoreBoard board_ = new ScoreBoard();
@@ -32,6 +36,12 @@ namespace GameServerStub
 
 		/// <summary>Base URL, e.g. http://127.0.0.1:8642 (what GAME_SERVER is set to).</summary>
 		public string Url => "http://127.0.0.1:" + Port;
+
+		/// <summary>
+		/// Whether the player is a member of the game's site (has it in his phone's menu). When false,
+		/// every CGI call answers HTTP_NOMYMENU with an error text, as the site does for non-members.
+		/// </summary>
+		public bool MyMenu { get; set; } = true;
 
 		private Server(int port, TextWriter log)
 		{
@@ -179,6 +189,10 @@ namespace GameServerStub
 		private byte[] handle(string cgi, Dictionary<string, string> query)
 		{
 			string uid = get(query, "uid");
+			if (!MyMenu && Array.IndexOf(CGIS, cgi) >= 0)
+			{
+				return wrap(HTTP_NOMYMENU, "请先登录会员", null);
+			}
 			switch (cgi)
 			{
 			case "regist.php":

@@ -1821,6 +1821,13 @@ namespace appli.resource
 				return false;
 
 			case SYSTEM_MENU_NETRANK:
+				if (netRank_.errState != NetRank.RankSample.ERR_STATE_NONE)
+				{
+					Dialog dialog = new Dialog(Dialog.DIALOG_INFO, STRTBL[STR_ERROR]);
+					dialog.setText(netRank_.errState == NetRank.RankSample.ERR_STATE_SCORE_ZERO ? "还没有得分记录" : getHttpErrorText());
+					dialog.show();
+					netRank_.errState = NetRank.RankSample.ERR_STATE_NONE;
+				}
 				if (netRank_.update())
 				{
 					return endSystemMenu();

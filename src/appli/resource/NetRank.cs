@@ -493,6 +493,8 @@ namespace appli.resource
             {
                 url_ = url;
                 connected_ = false;
+                th_ = new Thread(run);
+                th_.Start();
             }
 
             public void run()
@@ -774,8 +776,16 @@ namespace appli.resource
 
             public void run()
             {
-                regist_ = System.Text.Encoding.UTF8.GetBytes("OK\n100");
-                state_ = STATE_FINISH;
+                try
+                {
+                    regist_ = AppData.getInstance().cgiRegist(getCmId().ToString(), "0");
+                    state_ = STATE_FINISH;
+                }
+                catch (Exception)
+                {
+                    error_ = getHttpErrorText();
+                    state_ = STATE_ERROR;
+                }
                 th_ = null;
             }
         }
