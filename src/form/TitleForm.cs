@@ -140,6 +140,10 @@ namespace form
 			frame2_ = 0;
 
 			NetRank.init();
+			if (--ap_.systemSettingInfo_[AppData.SYSTEM_NEXT_REGIST_CHECK_NUM] <= 0) {
+				regist_ = new NetRank.RegistSample();
+				regist_.start();
+			}
 
 			titleSelectStr = MyCanvas.split(AppData.STRTBL[AppData.STR_TITLE_MENUS], ",", false, false, false);
 			setSoftLabel(AppData.softLabels_[AppData.SOFT_SITE], AppData.softLabels_[AppData.SOFT_NONE]);
@@ -201,6 +205,7 @@ namespace form
 		}
 
 		int logoCount_;
+		NetRank.RegistSample regist_;
 
 		public int main(int count)
 		{
@@ -213,6 +218,9 @@ namespace form
 
 			updateAnimes();
 			updateButtons();
+			if (regist_ != null && regist_.update()) {
+				regist_ = null;
+			}
 			ap_.sndManager.playBgm(AppData.BGM_TITLE, true);
 			if (titleExeNum_ == TITLE_PRO_SELECT) {
 				gc_.setSoftLabel(AppData.STRTBL[AppData.STR_SOFT_SITE], string.Empty);
