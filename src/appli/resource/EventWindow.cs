@@ -820,7 +820,7 @@ namespace appli.resource
 			GameView.addTouch(GameView.ID_KEYCLICK, GameView.KEYID_SOFT2, TouchOption.create(TouchOption.FLAG_MIN_PRIORITY));
 		}
 
-		/** リストの一行：選んでいる行は色を付ける。触ると選び、もう一度で決定 */
+		/** リストの一行：選んでいる行は色を付ける。触ると選び（マーカー）、もう一度で決定 */
 		private void drawListRow(Graphics g, int[] pos, int index, int y, string left, string right)
 		{
 			int x = pos[0] + 12;
@@ -833,7 +833,7 @@ namespace appli.resource
 			gc_.setColor(g, MyCanvas.DEFAULT_COLOR_BLACK);
 			gc_.drawString(g, left, x + 4, y);
 			gc_.drawAnchorString(g, right, x, y, w - 4, 0, MyCanvas.ANCHOR_RIGHT);
-			GameView.addTouch(g, GameView.ID_LIST, x + MyCanvas.drawOffsetPos_x, y - 1 + MyCanvas.drawOffsetPos_y, w, LINE_H - 1, GameView.VALUE_SELECT | index);
+			GameView.addTouch(g, GameView.ID_LIST, x + MyCanvas.drawOffsetPos_x, y - 1 + MyCanvas.drawOffsetPos_y, w, LINE_H - 1, GameView.VALUE_SELECT | index, TouchOption.create(TouchOption.FLAG_MARKER));
 		}
 
 		/** プレイポイントの各行の値（並びは STR_PLAYPOINT_DETAIL）。points に行ごとの点を入れる */

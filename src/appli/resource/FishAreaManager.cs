@@ -68,7 +68,7 @@ namespace appli.resource
 		private const int AIM_MIN = 16;
 		private const int AIM_TOUCH_W = 16;					// 投げる位置を触る幅
 		private const int CAST_FRAME = 16;					// 投げてから着水まで
-		private const int SINK_SPEED = 0x800;				// ルアーの沈む速さ
+		private const int SINK_SPEED = 0x1000;				// ルアーの沈む速さ
 		private const int REEL_SPEED = 0x1800;				// 巻く速さ（道具なし）
 		private const int REEL_FRAME = 10;					// 一回の決定で巻くフレーム
 		private const int LURE_BACK_X = 4;					// ここまで寄ったら回収
