@@ -374,7 +374,7 @@ public class MyCanvas : Canvas_
 
         //実行中ずっと
         try{
-            if (fm.getFormsNum() <= 0)
+            if (fm.getFormsNum() <= 0 || AppliTerminateFlag_)
             {
                 IApplication.getCurrentApp().terminate();
                 return;
