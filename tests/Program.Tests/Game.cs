@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+// Runs the program through the host's scene for a test: the server stand-in, a fresh save folder, the log.
+public sealed class Game : IDisposable
+{
+	public readonly List<string> log = new List<string>();
+	public readonly string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+	public GameServerStub.Server server = GameServerStub.Server.Start(0);
+
+	public Game()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER", server.Url);
+		EngineHost.Reset();
+		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+		EngineHost.Log = s => { lock (log) { log.Add(s); } };
+	}
+
+	/// <summary>Builds the scene (boot starts); saves go to the same folder each time.</summary>
+	public Game start()
+	{
+		Host.BuildScene(Path.Combine(dir, "save"));
+		return this;
+	}
+
+	/// <summary>Boots and starts a new game named 花园 in the first empty slot; the map is shown after.</summary>
+	public Game newGame()
+	{
+		start();
+		return run("frames 80", "key Return", "frames 20", "key Return", "frames 10", "text 花园", "key Return", "frames 60");
+	}
+
+	/// <summary>Host script commands (README).</summary>
+	public Game run(params string[] script)
+	{
+		foreach (string line in script) {
+			Host.Run(line, dir);
+		}
+		return this;
+	}
+
+	public string logText()
+	{
+		lock (log) { return string.Join("\n", log); }
+	}
+
+	public string screenText()
+	{
+		return EngineHost.LastFrameText();
+	}
+
+	public void Dispose()
+	{
+		server?.Dispose();
+		EngineHost.Log = Console.WriteLine;
+		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+	}
+}
