@@ -26,6 +26,7 @@ public class AppliMain : bririlin.unity.ui.IApplication
 	protected override void start() {
 		try {
 			gc_ = MyCanvas.getInstance();
+			mySystem.common.Config.init(getSourceURL());
 			ap_ = AppData.getInstance();
 			
 			Display.setCurrent(gc_);
