@@ -17,7 +17,7 @@ public static class Host
 		EngineHost.SetScreenSize(SCREEN_W, SCREEN_H);
 		EngineHost.PersistentDataPath = dataDir;
 		GameObject cam = new GameObject("Main Camera");
-		cam.AddComponent<Camera>();
+		cam.AddComponent<Camera>().isOrthoGraphic = true;	// a 2D scene: MyCamera sizes the orthographic view
 		cam.AddComponent<MyCamera>();
 		GameObject game = new GameObject("Game");
 		game.AddComponent<mySystem.ui.MyCanvas>();

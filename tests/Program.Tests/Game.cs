@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 // Runs the program through the host's scene for a test: the server stand-in, a fresh save folder, the log.
@@ -21,8 +22,28 @@ public sealed class Game : IDisposable
 	/// <summary>Builds the scene (boot starts); saves go to the same folder each time.</summary>
 	public Game start()
 	{
+		clearSingletons();
 		Host.BuildScene(Path.Combine(dir, "save"));
 		return this;
+	}
+
+	/// <summary>
+	/// A phone starts the program in a fresh process; here each start builds the scene again in the same one,
+	/// so the game's singletons of the last scene (canvas, form stack, surfaces, app data) are let go first.
+	/// </summary>
+	private static void clearSingletons()
+	{
+		string[] fields = {
+			"mySystem.ui.MyCanvas gc_", "form.FormManager instance_", "appli.surface.SurfaceManager instance_",
+			"appli.surface.SurfaceManager view_", "appli.surface.SurfaceManager gpad_", "appli.surface.GameView instance_",
+			"mySystem.surface.GamePad instance_", "appli.surface.TouchEffectManager instance_",
+			"appli.resource.AppData ap_", "appli.resource.AppData gc_",
+		};
+		foreach (string f in fields) {
+			string[] tf = f.Split(' ');
+			typeof(appli.resource.AppData).Assembly.GetType(tf[0], true)
+				.GetField(tf[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, null);
+		}
 	}
 
 	/// <summary>Boots and starts a new game named 花园 in the first empty slot; the map is shown after.</summary>

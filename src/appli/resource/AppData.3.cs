@@ -963,6 +963,7 @@ namespace appli.resource
 			pictureBookFocus_ = 0;
 			fishHistoryWorkFocus_ = 0;
 			netRank_ = null;
+			gc_.setUseVib(systemSettingInfo_[SYSTEM_USE_VIB] == 1);
 		}
 
 		/** ゲームのデータを新しいゲームの値にする */
@@ -1903,6 +1904,7 @@ namespace appli.resource
 		private void setConfig(int id, int value)
 		{
 			systemSettingInfo_[id] = value;
+			gc_.setUseVib(systemSettingInfo_[SYSTEM_USE_VIB] == 1);
 			if (sndManager != null)
 			{
 				if (id == SYSTEM_BGM_VOLUME)
@@ -2225,7 +2227,7 @@ namespace appli.resource
 					int ry = pos[1] + 38 + i * 17;
 					gc_.setColor(g, MyCanvas.DEFAULT_COLOR_BLACK);
 					gc_.drawString(g, labels[i], pos[0] + 14, ry);
-					gc_.drawString(g, MyCanvas.commaSeparate(values[i]) + "円", pos[0] + 186, ry, Graphics.ANCHOR_RIGHT);
+					gc_.drawString(g, MyCanvas.commaSeparate(values[i]) + "円", pos[0] + 186, ry, 1);		// MyCanvas の 1 = 右寄せ
 				}
 			}
 		}

@@ -298,7 +298,7 @@ namespace appli.resource
 
 		// マップチップの情報表示
 		private void drawUpBarPanelInfo(Graphics g, MapChip2 chip, bool work) {
-			if (chip != null) {
+			if (chip != null && (chip.defType != MapChip2.DEF_TYPE_ROAD || chip.chipType == 31)) {
 				MapChip2 parent = null;
 				parent = getParentPanel(chip.Apos.x, chip.Apos.y);
 				if (parent == null) {

@@ -293,10 +293,10 @@ public class TouchEvent {
 	public const int DRAG_OVER = 4;
 	/// <summary> Lifted over the component the touch began on (a click).</summary>
 	public const int DRAG_S = 5;
-	/// <summary> Drag by whole grid steps; dx, dy are the steps since the last step.</summary>
-	public const int DRAG_GRID = 7;
+	/// <summary> Drag by whole grid steps; dx, dy are the steps since the last step (the map's drag(1, 1) camera reads it as 8).</summary>
+	public const int DRAG_GRID = 8;
 	/// <summary> Drag; dx, dy are the distance from where the touch began.</summary>
-	public const int DRAG_MOVE = 8;
+	public const int DRAG_MOVE = 7;
 	/// <summary> Drag over a cell area; dx, dy are the cell under the finger.</summary>
 	public const int DRAG_MOVE_CELL = 9;
 	/// <summary> The touched component was not registered again (it disappeared).</summary>

@@ -380,6 +380,7 @@ public class MyCanvas : Canvas_
                 return;
             }
             fm.execute();
+            UpdataVibration();
 
             //---------------------------
             // ジングルが鳴り終わった時にBGMを元に戻す

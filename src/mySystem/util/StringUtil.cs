@@ -30,7 +30,7 @@ internal class StringUtil
 		// Each pass searches from the start of the string again, so oldStr must not be empty and
 		// newStr must not contain oldStr.
 		for (;;) {
-			int index = value.IndexOf(oldStr);
+			int index = value.IndexOf(oldStr, StringComparison.Ordinal);
 			if (index == -1) {
 				break;
 			}
