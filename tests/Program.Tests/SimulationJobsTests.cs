@@ -36,9 +36,10 @@ public class SimulationJobsTests
 			if (g.screenText().Contains(text)) {
 				return true;
 			}
-			if (0 < ap.subEvent.Count) {
+			if (0 < ap.subEvent.Count || g.screenText().Contains("返回")) {
 				if (f % 4 == 0) {
-					g.run(g.screenText().Contains("卡片补给品店") ? "key S" : "key Return");	// the shop is left at once
+					string t = g.screenText();
+					g.run(t.Contains("卡片补给品店") || t.Contains("返回") ? "key S" : "key Return");	// the shop and lists are left at once
 				}
 				continue;
 			}
