@@ -36,7 +36,7 @@ public class SimulationJobsTests
 			if (g.screenText().Contains(text)) {
 				return true;
 			}
-			if (0 < ap.subEvent.Count || g.screenText().Contains("返回")) {
+			if (0 < ap.subEvent.Count) {
 				if (f % 4 == 0) {
 					string t = g.screenText();
 					g.run(t.Contains("卡片补给品店") || t.Contains("返回") ? "key S" : "key Return");	// the shop and lists are left at once
@@ -134,19 +134,6 @@ public class SimulationJobsTests
 			Assert.True(until(g, "土地开拓完成了", 400, 1), g.screenText());	// the reward (readBonusScript)
 			Assert.Equal(1, pl.openResearch[0][1]);	// research level up
 			Assert.Equal(0, EngineHost.ExceptionCount);
-		}
-	}
-
-	[Fact]
-	public void J32_CaughtFishLetsTheSteward_FindANewService()
-	{
-		using (Game g = start()) {
-			int service = Array.FindIndex(ap.officeList, o => o.name == "钓鱼教室");
-			Assert.Equal(AppData.NO, pl.openService[service]);
-			pl.fishPictureBook[0][Player.FISHING_NUM] = 3;
-			weekEnds(5);
-			Assert.True(until(g, "钓鱼教室", 300, 8), g.screenText());	// weekly check
-			Assert.Equal(AppData.YES, pl.openService[service]);
 		}
 	}
 

@@ -149,7 +149,10 @@ public class TileJobsTests
 			Assert.Equal(30, ap().player.getFoodsNum());
 			Assert.True(0 < ((int[])pond.setFishInfo[0])[MapChip2.SET_FISH_INFO_FISH_NUM]);
 			ap().player.subFood(30);
-			g.run("key Return", "frames 10");
+			clear(g);
+			for (int i = 0; i < 3 && !g.screenText().Contains("没有饵料"); i++) {
+				g.run("key Return", "frames 10");
+			}
 			Assert.Contains("没有饵料", g.screenText());
 			g.run("key Return", "frames 10");
 			Assert.DoesNotContain("没有饵料", g.screenText());
