@@ -212,6 +212,19 @@ public class GameMenuJobsTests
 	}
 
 	[Fact]
+	public void TouchingThePadsSoftKeysActsAsTheKeys()
+	{
+		using (Game g = map()) {
+			g.run("tap 428 777", "frames 10");				// 菜单
+			Assert.Contains("行动", g.screenText());
+			g.run("tap 428 777", "frames 10");				// 返回
+			Assert.DoesNotContain("行动", g.screenText());
+			g.run("tap 40 777", "frames 10");				// 记录
+			Assert.Contains("请选择记录的位置", g.screenText());
+		}
+	}
+
+	[Fact]
 	public void VibrationRunsOnlyWhileTheSettingIsOn()
 	{
 		using (Game g = map()) {

@@ -3,8 +3,9 @@
  * (320 units across the screen's short side). MODE_OVERLAP puts the two soft keys over the bottom
  * corners of the game view (82 x 35, as GameView.getSideSoftWidth/Height count them), MODE_PLAIN a
  * row of soft keys and select under the view, MODE_FULL that row over a row of direction keys.
- * A soft key shows the canvas's soft label and is left out while the label is empty. Touching a
- * key holds it down on the canvas until the touch that began on it ends.
+ * A soft key shows the canvas's soft label and is left out while the label is empty; touching it
+ * clicks it when the touch is released on it. Touching another key holds it down on the canvas
+ * until the touch that began on it ends.
  */
 using mySystem.ui;
 using mySystem.util;
@@ -147,16 +148,22 @@ namespace mySystem.surface
 		protected override void onTouchEvent(TouchEvent e)
 		{
 			int key = 1 << e.component.value;
+			// A soft key clicks on release, as the game view's key touches do: a press held over the
+			// frames it takes to open a window would be read by that window as its own soft key.
+			bool soft = e.component.value == Display.KEY_SOFT1 || e.component.value == Display.KEY_SOFT2;
 			switch (e.type)
 			{
 			case TouchEvent.TYPE_DOWN:
 				pressed_ |= key;
-				MyCanvas.getInstance().keyDown(key);
+				if (!soft) MyCanvas.getInstance().keyDown(key);
+				break;
+			case TouchEvent.TYPE_RELEASE:
+				if (soft) MyCanvas.getInstance().keyClick(key);
 				break;
 			case TouchEvent.TYPE_CANCEL:
 			case TouchEvent.TYPE_HIDE:
 				pressed_ &= ~key;
-				MyCanvas.getInstance().keyUp(key);
+				if (!soft) MyCanvas.getInstance().keyUp(key);
 				break;
 			}
 		}
