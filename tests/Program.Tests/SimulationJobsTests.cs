@@ -167,6 +167,20 @@ public class SimulationJobsTests
 	}
 
 	[Fact]
+	public void BackKeyAtHighSpeedLeavesTheShopAndSoftKey2Free()
+	{
+		using (Game g = start()) {
+			ap.systemSettingInfo_[AppData.SYSTEM_GAME_SPEED] = 1;	// 高速: two ticks a frame
+			weekEnds(1);
+			Assert.True(until(g, "卡片补给品店", 50, 1), g.screenText());
+			g.run("frames 3", "key Escape", "frames 3");	// the shop's 返回
+			answer(g, 10);
+			g.run("key S", "frames 5");
+			Assert.Contains("行动", g.screenText());		// the main menu
+		}
+	}
+
+	[Fact]
 	public void J35_CardShopSellsACardAndRefusesWhenTheBoxIsFull()
 	{
 		using (Game g = start()) {

@@ -33,6 +33,9 @@ public abstract class IApplication : MonoBehaviour
 
 	protected bool termination_;
 
+	/// <summary>The soft key the back key's down pressed (0: none), released by its up.</summary>
+	private int backSoftKey_;
+
 	protected abstract void start();
 
 	protected abstract void main();
@@ -115,7 +118,7 @@ public abstract class IApplication : MonoBehaviour
 	
 	public bool dispatchKeyEvent(android.view.KeyEvent ev) {
 		// A back label on the left soft key takes priority over one on the right. If neither soft
-		// key has one, key down opens the termination dialog and key up does nothing. Every event
+		// key has one, key down opens the termination dialog and key up releases nothing. Every event
 		// returns true, so it always counts as handled.
 		if (ev.getAction() == KeyEvent.ACTION_DOWN && ev.getRepeatCount() == 0) {
 			MyCanvas canvas = MyCanvas.getInstance();
@@ -132,13 +135,13 @@ public abstract class IApplication : MonoBehaviour
 					// Either label counts as back: the Chinese text matched exactly, or "Back" in
 					// any case.
 					if (softLabelL.Equals("返回") || softLabelL.Equals("Back", StringComparison.OrdinalIgnoreCase)) {
-						canvas.keyDown(MyCanvas.KEY_SOFT_1);
+						canvas.keyDown(backSoftKey_ = MyCanvas.KEY_SOFT_1);
 						break;
 					}
 				}
 				if (softLabelR != null) {
 					if (softLabelR.Equals("返回") || softLabelR.Equals("Back", StringComparison.OrdinalIgnoreCase)) {
-						canvas.keyDown(MyCanvas.KEY_SOFT_2);
+						canvas.keyDown(backSoftKey_ = MyCanvas.KEY_SOFT_2);
 						break;
 					}
 				}
@@ -156,19 +159,9 @@ public abstract class IApplication : MonoBehaviour
 				if (isTermination()) {
 					return true;
 				}
-				string softLabelL = canvas.getSoftLabelL();
-				string softLabelR = canvas.getSoftLabelR();
-				if (softLabelL != null) {
-					if (softLabelL.Equals("返回") || softLabelL.Equals("Back", StringComparison.OrdinalIgnoreCase)) {
-						canvas.keyUp(MyCanvas.KEY_SOFT_1);
-						break;
-					}
-				}
-				if (softLabelR != null) {
-					if (softLabelR.Equals("返回") || softLabelR.Equals("Back", StringComparison.OrdinalIgnoreCase)) {
-						canvas.keyUp(MyCanvas.KEY_SOFT_2);
-					}
-				}
+				// The soft key that key down pressed: the labels may have changed since.
+				canvas.keyUp(backSoftKey_);
+				backSoftKey_ = 0;
 				break;
 			}
 			return true;
