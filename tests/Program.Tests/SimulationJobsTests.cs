@@ -130,8 +130,16 @@ public class SimulationJobsTests
 			}
 			Assert.Contains("每月100,000円", g.screenText());
 			g.run("key Return", "frames 3", "key S", "frames 5");
+			int[] other = pl.moneyTable[Player.TABLE_TIME_YEAR][Player.TABLE_AOTHR];
+			int spent = other[Player.TABLE_MONEY_OUT];
 			Assert.True(until(g, "的研究完毕", 200, 8), g.screenText());
 			Assert.True(until(g, "土地开拓完成了", 400, 1), g.screenText());	// the reward (readBonusScript)
+			answer(g, 10);
+			g.run("frames 2");
+			Assert.Equal(spent + 100000, other[Player.TABLE_MONEY_OUT]);		// the budget is paid and booked
+			pl.openResearch[1][0] = AppData.YES;				// 观光企划, whose end is a talk
+			pl.openResearch[1][2] = 100000;
+			Assert.True(until(g, "花园的研究完成了", 800, 8), g.screenText());	// the talk names the park, as the code passes
 			Assert.Equal(1, pl.openResearch[0][1]);	// research level up
 			Assert.Equal(0, EngineHost.ExceptionCount);
 		}

@@ -428,6 +428,8 @@ namespace appli.resource {
                         if (TimeDayWidth <= ap_.player.openResearch[i][4]) {
                             ap_.player.openResearch[i][4] = 0;
                             ap_.player.openResearch[i][3] += ap_.player.openResearch[i][2];
+                            ap_.player.subMoney(ap_.player.openResearch[i][2]);
+                            ap_.player.moneyTableAdd[Player.TABLE_AOTHR][Player.TABLE_MONEY_OUT] += ap_.player.openResearch[i][2];
                             if (ap_.researchList[i].maxMoney <= ap_.player.openResearch[i][3]) {
                                 if (nextEvent == null) {
                                     nextEvent = new List<object>();
