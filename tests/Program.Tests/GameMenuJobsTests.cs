@@ -115,6 +115,9 @@ public class GameMenuJobsTests
 	public void MenuEntriesOpenAndTheSystemMenuGoesBackToTheTitle()
 	{
 		using (Game g = map()) {
+			int[][] month = ap().player.moneyTable[Player.TABLE_TIME_MONTH];
+			month[Player.TABLE_INFO_OFFICE][Player.TABLE_MONEY_IN] = 17800;		// guests paid
+			month[Player.TABLE_GUEST][Player.TABLE_MONEY_IN] = 15;				// and were counted
 			g.run("key S", "frames 5");
 			foreach (string entry in new[] { "行动", "研究", "钓鱼", "信息", "系统" }) {
 				Assert.Contains(entry, g.screenText());
@@ -122,6 +125,7 @@ public class GameMenuJobsTests
 			g.run("key DownArrow", "frames 3", "key DownArrow", "frames 3", "key DownArrow", "frames 3", "key Return", "frames 5", "key Return", "frames 5");
 			Assert.Contains("收支报告", g.screenText());
 			Assert.Contains("500,000円", g.screenText());		// money report values
+			Assert.Contains("\t17,800円", g.screenText());		// the month's income: yen only
 
 			g.run("key S", "frames 5", "key S", "frames 5", "key S", "frames 5");
 			Assert.Contains("菜单", g.screenText());

@@ -2213,7 +2213,7 @@ namespace appli.resource
 				int[][] month = player.moneyTable[Player.TABLE_TIME_MONTH];
 				int[][] year = player.moneyTable[Player.TABLE_TIME_YEAR];
 				long monthIn = 0, monthOut = 0, yearIn = 0, yearOut = 0;
-				for (int i = 0; i < month.Length; i++)
+				for (int i = 0; i < Player.TABLE_GUEST; i++)	// the money rows: the kinds from TABLE_GUEST on count guests and goods
 				{
 					monthIn += month[i][Player.TABLE_MONEY_IN];
 					monthOut += month[i][Player.TABLE_MONEY_OUT];
