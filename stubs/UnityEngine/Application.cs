@@ -108,7 +108,12 @@ namespace UnityEngine
 	{
 		public static string deviceModel
 		{
-			get { return "UnityEngine stand-in (" + RuntimeInformation.OSDescription + ")"; }
+			get { return "UnityEngine stand-in"; }
+		}
+
+		public static string operatingSystem
+		{
+			get { return RuntimeInformation.OSDescription; }
 		}
 
 		public static string processorType

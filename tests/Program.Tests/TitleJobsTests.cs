@@ -93,6 +93,7 @@ public class TitleJobsTests
 			holdSiteButton(5200);
 			Assert.Contains("支持信息", g.screenText());
 			Assert.Contains("ver." + AppData.APPLI_VERSION, g.screenText());
+			Assert.Contains("\t" + SystemInfo.deviceModel + " ", g.screenText());		// the device and its system
 			g.run("key S", "frames 5");
 			Assert.DoesNotContain("支持信息", g.screenText());
 			Assert.Contains("开始", g.screenText());

@@ -694,6 +694,8 @@ namespace appli.resource
 			gc_ = MyCanvas.getInstance();
 			frmTitle_ = gc_.forms_[FORMID_TITLE];
 			offScreenGra = gc_.getGraphics();
+			platform_ = bririlin.unity.ui.IApplication.getProperty("microedition.platform");	// the device the app's start read
+			os_ = UnityEngine.SystemInfo.operatingSystem;
 
 			STRTBL = new string[STR_ALL_NUM];
 			for (int i = 0; i < STRTBL.Length; i++)

@@ -3,8 +3,8 @@
  * (320 units across the screen's short side). MODE_OVERLAP puts the two soft keys over the bottom
  * corners of the game view (82 x 35, as GameView.getSideSoftWidth/Height count them), MODE_PLAIN a
  * row of soft keys and select under the view, MODE_FULL that row over a row of direction keys.
- * A soft key shows the canvas's soft label and is left out while the label is empty; touching it
- * clicks it when the touch is released on it. Touching another key holds it down on the canvas
+ * A soft key shows the canvas's soft label and is left out while the label is empty; a touch that
+ * began on it clicks it when released on it. Touching another key holds it down on the canvas
  * until the touch that began on it ends.
  */
 using mySystem.ui;
@@ -158,7 +158,7 @@ namespace mySystem.surface
 				if (!soft) MyCanvas.getInstance().keyDown(key);
 				break;
 			case TouchEvent.TYPE_RELEASE:
-				if (soft) MyCanvas.getInstance().keyClick(key);
+				if (soft && (pressed_ & key) != 0) MyCanvas.getInstance().keyClick(key);	// only a touch that began on it
 				break;
 			case TouchEvent.TYPE_CANCEL:
 			case TouchEvent.TYPE_HIDE:
