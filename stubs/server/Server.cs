@@ -237,6 +237,10 @@ namespace GameServerStub
 					return wrap(HTTP_NG, "参数错误", null);
 				}
 				List<ScoreBoard.Row> rows = board_.ranking(mode, period, DateTime.Now);
+				if (rows.Count == 0)
+				{
+					return wrap(HTTP_NG, "还没有分数", null);	// no score sent yet: the game shows the text
+				}
 				if (page < 0)
 				{
 					page = 0;

@@ -61,6 +61,24 @@ public class NetAndCallJobsTests
 	}
 
 	[Fact]
+	public void NetRankingTextLiesInItsWindowAndAnEmptyRankingShowsTheServersText()
+	{
+		using (Game g = new Game().newGame()) {
+			g.run(OPEN_NET_RANK);
+			foreach (int[] size in new[] { new[] { 720, 1280 }, new[] { Host.SCREEN_W, Host.SCREEN_H } }) {
+				EngineHost.SetScreenSize(size[0], size[1]);
+				g.run("frames 2");
+				Assert.True(labelY("游戏点数记录(未登录)") > labelY("Net排行榜"), EngineHost.LastFrameText());	// under the window's title
+			}
+			g.run("key DownArrow", "frames 3", "key DownArrow", "frames 3", "key Return", "frames 10");	// 排行榜
+			Assert.True(labelY("什么时候的排行榜") > labelY("最高游戏点数"));
+			g.run("key Return", "frames 30");							// 今日, before any score was sent
+			Assert.Contains("[Dialog] 错误: 还没有分数", g.logText());
+			Assert.Contains("什么时候的排行榜", g.screenText());
+		}
+	}
+
+	[Fact]
 	public void NetRankingShowsTheErrorDialogWhenTheServerGoesDownMidGame()
 	{
 		using (Game g = new Game().newGame()) {

@@ -321,12 +321,13 @@ namespace appli.resource
                 AppData appData = AppData.getInstance();
                 long netHighscore = appData.getNetHighscore();
                 long localHighscore = appData.getLocalHighscore();
+                int ox = g.getOriginX(), oy = g.getOriginY();
 
                 int[] rect;
 
                 if (state_ == STATE_TOP)
                 {
-                	rect = AppData.drawWindow(g, AppData.STRTBL[AppData.STR_NET_RANKING], 180, 180);
+                	rect = drawWindow(g, ox, oy, AppData.STRTBL[AppData.STR_NET_RANKING], 180, 180);
                 	
                 	string str;
                     str = AppData.STRTBL[AppData.STR_PLAYPOINT_KIROKU];
@@ -383,7 +384,7 @@ namespace appli.resource
 				}
                 else if (state_ == STATE_RANK_MENU)
                 {
-                    AppData.drawWindow(g, AppData.STRTBL[AppData.STR_SAIKOU_PLAYPOINT], 180, 180);
+                    drawWindow(g, ox, oy, AppData.STRTBL[AppData.STR_SAIKOU_PLAYPOINT], 180, 180);
 
                     g.setColor(Graphics.getColorOfRGB(0, 0, 60));
                     g.drawString(AppData.STRTBL[AppData.STR_ITSUNO_RANKING], 84, 80 + gy_ + 12);
@@ -407,7 +408,7 @@ namespace appli.resource
                 }
                 else if (state_ == STATE_MY_RANK)
                 {
-                    AppData.drawWindow(g, AppData.STRTBL[AppData.STR_SAIKOU_PLAYPOINT], 180, 180);
+                    drawWindow(g, ox, oy, AppData.STRTBL[AppData.STR_SAIKOU_PLAYPOINT], 180, 180);
 
                     g.setColor(Graphics.getColorOfRGB(0, 0, 0));
                     g.drawString(AppData.STRTBL[AppData.STR_ZYUNNI], 108, 66 + gy_ + 12);
@@ -430,7 +431,7 @@ namespace appli.resource
                 }
                 else if (state_ == STATE_RANK)
                 {
-                    AppData.drawWindow(g, RANK_MENU[rankMenuSelect_] + AppData.STRTBL[AppData.STR_NO_RANKING], 180, 220);
+                    drawWindow(g, ox, oy, RANK_MENU[rankMenuSelect_] + AppData.STRTBL[AppData.STR_NO_RANKING], 180, 220);
 
                 	if ((th_ == null) && !connected_) {
                     if (rankPage_ > 0)
@@ -464,6 +465,17 @@ namespace appli.resource
                 		g.drawString(AppData.STRTBL[AppData.STR_TUUSINTYU], 102, 123 + gy_ + 12);
                     }
                 }
+                g.setOrigin(ox, oy);
+            }
+
+            /// <summary>The window where AppData.drawWindow puts it; the origin then moves the 240x240 design area, where the text is placed, with it.</summary>
+            private static int[] drawWindow(Graphics g, int ox, int oy, string title, int w, int h)
+            {
+                g.setOrigin(ox, oy);
+                g.setOriginEnabled(true);
+                int[] rect = AppData.drawWindow(g, title, w, h);
+                g.setOrigin(ox + rect[0] - (240 - w) / 2, oy + rect[1] - (240 - h) / 2);
+                return rect;
             }
 
             private void changeState(int state)
