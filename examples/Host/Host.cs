@@ -69,6 +69,32 @@ public static class Host
 			EngineHost.TouchUp(x1, y1);
 			EngineHost.RunFrames(2);
 			break;
+		case "press":
+			// a finger held still: each frame lasts its real time, as the game times a long press by the clock
+			EngineHost.TouchDown(f(a[1]), f(a[2]));
+			for (int i = int.Parse(a[3]); i > 0; i--) {
+				EngineHost.RunFrame();
+				System.Threading.Thread.Sleep((int)(Time.deltaTime * 1000));
+			}
+			EngineHost.TouchUp(f(a[1]), f(a[2]));
+			EngineHost.RunFrames(2);
+			break;
+		case "pinch":
+			// two fingers on either side of X Y, moved from distance D0 apart to D1 apart
+			float cx = f(a[1]), cy = f(a[2]), d0 = f(a[3]) / 2, d1 = f(a[4]) / 2;
+			EngineHost.TouchDown(cx - d0, cy, 0);
+			EngineHost.TouchDown(cx + d0, cy, 1);
+			EngineHost.RunFrame();
+			for (int i = 1; i <= 8; i++) {
+				float d = d0 + (d1 - d0) * i / 8;
+				EngineHost.TouchMove(cx - d, cy, 0);
+				EngineHost.TouchMove(cx + d, cy, 1);
+				EngineHost.RunFrame();
+			}
+			EngineHost.TouchUp(0);
+			EngineHost.TouchUp(1);
+			EngineHost.RunFrames(2);
+			break;
 		case "answer":
 			EngineHost.QueueAnswer(a[1]);
 			break;
