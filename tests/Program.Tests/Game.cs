@@ -10,6 +10,7 @@ public sealed class Game : IDisposable
 	public readonly List<string> log = new List<string>();
 	public readonly string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 	public GameServerStub.Server server = GameServerStub.Server.Start(0);
+	private const int SEED = 14;
 
 	public Game()
 	{
@@ -24,6 +25,9 @@ public sealed class Game : IDisposable
 	{
 		clearSingletons();
 		Host.BuildScene(Path.Combine(dir, "save"));
+		// the game's one generator of chances, fixed so that windows and catches come the same way each run
+		typeof(mySystem.ui.MyCanvas).GetField("m_Rand", BindingFlags.Instance | BindingFlags.NonPublic)
+			.SetValue(mySystem.ui.MyCanvas.getInstance(), new System.Random(SEED));
 		return this;
 	}
 

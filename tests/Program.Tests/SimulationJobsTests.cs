@@ -146,6 +146,19 @@ public class SimulationJobsTests
 	}
 
 	[Fact]
+	public void J32_CaughtFishLetTheStewardFindANewServiceAtTheWeeklyCheck()
+	{
+		using (Game g = start()) {
+			int service = Array.FindIndex(ap.officeList, o => o.name == "钓鱼教室");
+			Assert.Equal(AppData.NO, pl.openService[service]);
+			pl.fishPictureBook[0][Player.FISHING_NUM] = 3;
+			weekEnds(5);
+			Assert.True(until(g, "钓鱼教室", 300, 8), g.screenText());	// weekly check
+			Assert.Equal(AppData.YES, pl.openService[service]);
+		}
+	}
+
+	[Fact]
 	public void J33_TitleChallengeOpensAndIsWonWithItsReward()
 	{
 		using (Game g = start()) {

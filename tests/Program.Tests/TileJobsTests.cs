@@ -74,6 +74,42 @@ public class TileJobsTests
 	}
 
 	[Fact]
+	public void FeedingAddsFishAndWithoutFeedTheDialogSaysSo()
+	{
+		using (Game g = map()) {
+			MapChip2 pond = chip(3, 6);
+			clear(g).run(TO_POND).run("key Return", "frames 10", "key Return", "frames 10", "key Return", "frames 10");
+			feed(g, 15);
+			Assert.Equal(30, ap().player.getFoodsNum());
+			Assert.True(0 < ((int[])pond.setFishInfo[0])[MapChip2.SET_FISH_INFO_FISH_NUM]);
+			ap().player.subFood(30);
+			clear(g).run("key Return", "frames 10");
+			Assert.Contains("没有饵料", g.screenText());
+		}
+	}
+
+	[Fact]
+	public void FishingCastsBitesAndCatchesIntoThePictureBook()
+	{
+		using (Game g = map()) {
+			clear(g).run(TO_POND).run("key Return", "frames 10", "key Return", "frames 10", "key Return", "frames 10");
+			feed(g, 15);
+			ap().player.addFood(100);		// feed for many casts (one each)
+			g.run("key DownArrow", "frames 5", "key Return", "frames 10");
+			Assert.Contains("决定:抛竿", g.screenText());
+			bool caught = false;
+			for (int i = 0; i < 400 && !caught; i++) {
+				g.run("key Return", "frames 6");
+				caught = g.screenText().Contains("钓到了");
+			}
+			Assert.True(caught);
+			Assert.Contains("新登录到图鉴了！", g.screenText());
+			int id = ((int[])chip(3, 6).setFishInfo[0])[MapChip2.SET_FISH_INFO_FISH_ID];
+			Assert.Equal(1, ap().player.fishPictureBook[id][Player.FISHING_NUM]);
+		}
+	}
+
+	[Fact]
 	public void SelectOnATileOpensItsCommandsAndBackReturnsToTheMap()
 	{
 		using (Game g = map()) {

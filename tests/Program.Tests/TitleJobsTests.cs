@@ -176,7 +176,7 @@ public class TitleJobsTests
 			g.start().run(TITLE);
 			g.run(TAP_RANK, "frames 10");
 			Assert.Contains("游戏点数记录", g.screenText());
-			Assert.Contains("500P", g.screenText());			// max money 500,000 / 1000
+			Assert.Contains("\t50,500P\n", g.screenText());		// max money 500,000 / 1000
 			g.run("key Return", "frames 10");
 			Assert.Contains("最高所持金", g.screenText());
 			Assert.Contains("500,000日元", g.screenText());
