@@ -200,17 +200,7 @@ public class GameMenuJobsTests
 			Assert.Contains("菜单", g.screenText());				// a drag opens no tile
 
 			int scale = m.scale_;
-			EngineHost.TouchDown(200, 400, 0);
-			EngineHost.TouchDown(280, 400, 1);
-			EngineHost.RunFrame();
-			for (int i = 1; i <= 6; i++) {
-				EngineHost.TouchMove(200 - i * 10, 400, 0);
-				EngineHost.TouchMove(280 + i * 10, 400, 1);
-				EngineHost.RunFrame();
-			}
-			EngineHost.TouchUp(0);
-			EngineHost.TouchUp(1);
-			g.run("frames 5");
+			g.run("pinch 240 400 80 200", "frames 5");
 			Assert.True(m.scale_ > scale);							// fingers apart: zoom in
 		}
 	}

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using appli.resource;
 using appli.surface;
@@ -67,22 +66,10 @@ public class TitleJobsTests
 			Assert.Contains("walk-crash", AppData.getInstance().sysSave_.strs[AppData.SYSSAVES_ERROR]);
 			// the error log is on disk: the next start's support form (site button held 5 s) shows it
 			g.start().run(TITLE);
-			holdSiteButton(5200);
+			g.run("press 426 748 110");			// 网站 held 5.5 s
 			Assert.Contains("支持信息", g.screenText());
 			Assert.Contains("walk-crash", g.screenText());
 		}
-	}
-
-	private static void holdSiteButton(int ms)
-	{
-		EngineHost.TouchDown(426, 748);
-		Stopwatch w = Stopwatch.StartNew();
-		while (w.ElapsedMilliseconds < ms) {
-			EngineHost.RunFrame();
-			System.Threading.Thread.Sleep(20);
-		}
-		EngineHost.TouchUp(426, 748);
-		EngineHost.RunFrames(4);
 	}
 
 	[Fact]
@@ -90,7 +77,7 @@ public class TitleJobsTests
 	{
 		using (Game g = new Game()) {
 			g.start().run(TITLE);
-			holdSiteButton(5200);
+			g.run("press 426 748 110");			// 网站 held 5.5 s
 			Assert.Contains("支持信息", g.screenText());
 			Assert.Contains("ver." + AppData.APPLI_VERSION, g.screenText());
 			Assert.Contains("\t" + SystemInfo.deviceModel + " ", g.screenText());		// the device and its system
