@@ -43,8 +43,9 @@ public class Toast {
 	}
 	
 	public static void show(string text) {
-		AndroidJavaClass cls = new AndroidJavaClass("bririlin.android.util.Toast");
-		cls.CallStatic("show", new object[]{text});
+		using (AndroidJavaClass cls = new AndroidJavaClass("bririlin.android.util.Toast")) {
+			cls.CallStatic("show", new object[]{text});
+		}
 	}
 
 	public void show() {
