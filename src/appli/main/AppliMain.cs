@@ -33,7 +33,7 @@ public class AppliMain : bririlin.unity.ui.IApplication
 			form.FormManager fm = form.FormManager.getInstance();
 			fm.changeCurrentForm(gc_.forms_[AppData.FORMID_BOOT]);
 		} catch (Exception ex) {
-			ap_.addLog(ex.ToString());
+			if (ap_ != null) ap_.addLog(ex.ToString());
 			Dialog d = new Dialog(Dialog.DIALOG_INFO, "错误");
 			d.setText("发生了错误");
 			d.show();
