@@ -211,8 +211,8 @@ namespace appli.obj
             {
                 sizeType = SIZE_S;
             }
-            fishState[STATE_PRICE] = ((1 + sizeType) * 0x3e8) + (((weight / 10) * 100));
             setSizeState();
+            fishState[STATE_PRICE] = ((1 + sizeType) * 0x3e8) + (((weight / 10) * 100));
         }
 
         public static Fish loadDefData(string text)
@@ -677,6 +677,7 @@ namespace appli.obj
                             {
                                 defAreaPos_.x = 30;
                                 defAreaPos_.y = 10;
+                                break;
                             }
                         }
                     }
@@ -765,12 +766,12 @@ namespace appli.obj
                 int distance = MyCanvas.sqrt((diffX * diffX) + (diffY * diffY));
                 if (distance < ((viewArea * 9) / 10))
                 {
-                    if (20 < activeCount_.getPassCount())
+                    if ((20 < activeCount_.getPassCount()) && (actionState != ACTION_STATE_EAT))
                     {
                         actionState = ACTION_STATE_RETURN_PLACE;
                     }
                 }
-                else
+                else if (actionState != ACTION_STATE_EAT)
                 {
                     actionState = ACTION_STATE_RETURN_PLACE;
                 }
@@ -806,8 +807,8 @@ namespace appli.obj
             {
                 int curAreaX = (hitRect.x / 0x1000) / FishAreaManager.FISH_AREA_MAP_CHIP_SIZE;
                 int curAreaY = (hitRect.y / 0x1000) / FishAreaManager.FISH_AREA_MAP_CHIP_SIZE;
-                int baseAreaX = curAreaX;
-                int baseAreaY = curAreaY;
+                int baseAreaX = curAreaX - 1;
+                int baseAreaY = curAreaY - 1;
                 bool[][] flagArray = new bool[3][];
                 for (int m = 0; m < flagArray.Length; m++)
                 {
