@@ -228,7 +228,7 @@ namespace appli.obj {
                         scriptState_ = SCR_STAY_PARADE;
                     } else {
                         Human front = null;
-                        if (0 < paradeNum - 1) {
+                        if (0 <= paradeNum - 1) {
                             front = mapMana.stayTable_[stayPos_.y][stayPos_.x][paradeNum - 1];
                         }
                         if (front != null) {
