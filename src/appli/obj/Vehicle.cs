@@ -366,7 +366,7 @@ public class Vehicle
                 nowSpeed -= maxSpeed/4;
                 if (nowSpeed <= 0)
                 {
-                    nowSpeed = maxSpeed;
+                    nowSpeed = 0;
     
                     scriptState_ = STATE_RESTART;
                 }
@@ -513,7 +513,7 @@ public class Vehicle
 
         for (int i = 0; i < mapMana.trains_.Count; i++)
         {
-            if (!mapMana.trains_.Equals(this)) {
+            if (!mapMana.trains_[i].Equals(this)) {
                 Vehicle target = (Vehicle)mapMana.trains_[i];
                 if (type == target.type
                     && moveAngle == target.moveAngle) {
