@@ -89,6 +89,10 @@ namespace appli.obj
 					{
 						worker.drawInfo.animeState = AppData.WORKER_ANIME_RIGHT_MOVE;
 					}
+					else
+					{
+						worker.drawInfo.animeState = AppData.WORKER_ANIME_LEFT_MOVE;
+					}
 				}
 				else
 				{
@@ -104,7 +108,7 @@ namespace appli.obj
 				//左90度方向チェック
 				nextPos_ = null;
 				if (tA.Length - 1 < oldAngle_) { oldAngle_ = 0; }
-				while (true)
+				for (int tTry = 0; tTry < tA.Length; tTry++)
 				{
 					int[] tP1 = new int[] { apos[0] + tA[oldAngle_][0], apos[1] + tA[oldAngle_][1] };
 
