@@ -699,8 +699,8 @@ namespace appli.resource
 					int offY = 169;
 					
 					int wNum = 0;
-					for (int i = 0; i < ap_.player.openWorkType.Length; i++) {
-						if (ap_.player.openWorkType[i] != AppData.ERR_NUM) {
+					for (int i = 0; i < workList_.Length; i++) {
+						if (workList_[i] != AppData.ERR_NUM) {
 							wNum++;
 						}
 					}
