@@ -293,7 +293,7 @@ namespace appli.resource {
                 if (vehicleOKFlag) {
                     trainNowCount_++;
                     if (trainNextCount_ <= trainNowCount_) {
-                        carNowCount_ = 0;
+                        trainNowCount_ = 0;
 
                         int kariTrainNextCount;
 
@@ -314,13 +314,13 @@ namespace appli.resource {
 //////////////パレードチェック
                         if (paradeList != null) {
                             if (paradeList.type == 0 || paradeList.type == 1 || paradeList.type == 2) {
-                                carNextCount_ = 0;
+                                trainNextCount_ = 0;
                             }
                             else if (paradeList.type == 3) {
-                                carNextCount_ /= 2;
+                                trainNextCount_ /= 2;
                             }
                             else if (paradeList.type == 4) {
-                                carNextCount_ = carNextCount_ * 4 / 5;
+                                trainNextCount_ = trainNextCount_ * 4 / 5;
                             }
                             else if (paradeList.type == 5) {
                                 trainNextCount_ = TimeDayWidth / 7 * 25;
@@ -374,7 +374,7 @@ namespace appli.resource {
                 if (nowYear == 7 && nowMonth == 11 && now2Week == 1 && ap_.checkExeEvent(AppData.EVENT_NEWS_7_11_1)) {
                     ap_.exeFixedEvent(AppData.EVENT_NEWS_7_11_1);
                 }
-                if (0 < ap_.subEvent.Count) {
+                if (0 < ap_.subEvent.Count && nowWeek == ap_.player.stateList[Player.STATE_DAY]) {
                     return GO_TO_THIS;
                 }
 
