@@ -521,7 +521,7 @@ namespace appli.resource {
 				if (AppData.DEBUG_PRINT && workEndType_ == 0) {
 					Log.println("rate=" + ap_.workList[workEndChipFocus_].cardCreateRate);
 				}
-				if (workEndType_ == 0 && gc_.getRandInt(100) <= ap_.workList[workEndChipFocus_].cardCreateRate) {
+				if (workEndType_ == 0 && gc_.getRandInt(100) < ap_.workList[workEndChipFocus_].cardCreateRate) {
 					List<object> list = new List<object>();
 					for (int i = 0; i < mapData.Length; i++) {
 						for (int j = 0; j < mapData[i].Length; j++) {
