@@ -552,14 +552,15 @@ namespace appli.resource {
                         if (dialogResult != EventWindow.RETURN_STATE_THIS) {
                             if (dialogResult == EventWindow.RETURN_STATE_DIALOG_YES) {
                                 // YES removes the focused stock entry. It subtracts the species
-                                // bonuses multiplied by the entry's current fish count, so an
-                                // entry holding 4 fish takes away 4 times each bonus.
+                                // bonuses multiplied by the entry's current fish count plus the
+                                // one added at stocking, so an entry holding 4 fish takes away 5
+                                // times each bonus.
                                 if (this.fishChangeFocus_ < this.selectPanel_.setFishInfo.Count) {
                                     int[] info = (int[])this.selectPanel_.setFishInfo[this.fishChangeFocus_];
                                     appli.obj.Fish fish = this.ap_.defFishData[info[MapChip2.SET_FISH_INFO_FISH_ID]];
-                                    this.selectPanel_.defParamSightseeing -= fish.addParamSightseeing * info[MapChip2.SET_FISH_INFO_FISH_NUM];
-                                    this.selectPanel_.defParamNature -= fish.addParamNature * info[MapChip2.SET_FISH_INFO_FISH_NUM];
-                                    this.selectPanel_.defPramaPopular -= fish.addPramaPopular * info[MapChip2.SET_FISH_INFO_FISH_NUM];
+                                    this.selectPanel_.defParamSightseeing -= fish.addParamSightseeing * (info[MapChip2.SET_FISH_INFO_FISH_NUM] + 1);
+                                    this.selectPanel_.defParamNature -= fish.addParamNature * (info[MapChip2.SET_FISH_INFO_FISH_NUM] + 1);
+                                    this.selectPanel_.defPramaPopular -= fish.addPramaPopular * (info[MapChip2.SET_FISH_INFO_FISH_NUM] + 1);
                                     this.selectPanel_.setFishInfo.RemoveAt(this.fishChangeFocus_);
                                 }
 
@@ -1008,6 +1009,7 @@ namespace appli.resource {
                             ObjectBase splash = (ObjectBase)this.addFoodSplash_[i];
                             if (splash.splashPro()) {
                                 this.addFoodSplash_.Remove(splash);
+                                i--;
                             }
                         }
 
