@@ -75,7 +75,7 @@ namespace appli.resource
 					if (0 < height)
 					{
 						int z = mapData[k][l].pos.y + 14;
-						int id = k * mapData.Length + l;
+						int id = k * mapData[0].Length + l;
 
 						insertGameObject(1, id, mapData[k][l].pos.x, MapChip2.CHIP_SIZE_W, z, height, false);
 					}
@@ -156,8 +156,8 @@ namespace appli.resource
 
 					case 1:
 						{
-							int ycnt = id / mapData.Length;
-							int xcnt = id - ycnt * mapData.Length;
+							int ycnt = id / mapData[0].Length;
+							int xcnt = id - ycnt * mapData[0].Length;
 
 							mapData[ycnt][xcnt].draw(g, AppData.ANGLE_TOP);
 							break;
