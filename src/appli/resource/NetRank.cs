@@ -489,7 +489,7 @@ namespace appli.resource
                 String softL = labelSet[0];
                 String softR = labelSet[1];
 
-                if (rankFocus_ == RANKFOCUS_HIGH)
+                if (state_ == STATE_RANK && rankFocus_ == RANKFOCUS_HIGH)
                 {
                     softL = AppData.STRTBL[AppData.STR_ZIBUN];
                 }
