@@ -371,7 +371,7 @@ namespace appli.surface {
 			int scale = g.getScale();
 
 			g.setOrigin(getX() * 100 / app_.getScaleRatio(), getY() * 100 / app_.getScaleRatio());
-			g.scale(getScaleRatio() + 1);
+			g.scale(getScaleRatio());
 
 			for(int i=0;i<delayPaintBuffer_.Count;++i) {
 				int [] p = delayPaintBuffer_[i];
@@ -486,7 +486,7 @@ namespace appli.surface {
 					break;
 				}
 			}
-			if (id == ID_ARROW_UD || id == ID_ARROW_UD_PRESS) {
+			if (g != null && (id == ID_ARROW_UD || id == ID_ARROW_UD_PRESS)) {
 				if (instance_.checkTouch(id, value)) {
 					instance_.drawImage(g, x,y, frame==2 ? TEX_UP_ARW_L : TEX_DOWN_ARW_L);
 				} else {
@@ -1436,7 +1436,7 @@ namespace appli.surface {
 			int barX = y + value * h / (maximum + 1);
 			int barHeight = largeChange * h / (maximum + 1);
 
-			if(barX + barHeight > y + h) barHeight = h - barX;
+			if(barX + barHeight > y + h) barHeight = y + h - barX;
 
 			// はみ出した分を補正
 			int plus = barX + barHeight - (y + h - 1);
