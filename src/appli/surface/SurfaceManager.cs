@@ -38,6 +38,8 @@ public class SurfaceManager : SurfaceManagerBase {
 			GamePad.load(jif);
 		}
 		catch(System.Exception) {
+			instance_ = null;
+			throw;
 		}
 		finally {
 			if(jif != null) {
