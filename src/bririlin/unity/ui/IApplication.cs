@@ -197,8 +197,9 @@ public abstract class IApplication : MonoBehaviour
 
 	public static AndroidJavaObject getActivity() {
 		// Gets the running Android activity from Unity's player class.
-		AndroidJavaClass cls = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		return cls.GetStatic<AndroidJavaObject>("currentActivity");
+		using (AndroidJavaClass cls = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
+			return cls.GetStatic<AndroidJavaObject>("currentActivity");
+		}
 	}
 }
 }//namespace bririlin.unity.ui
