@@ -284,6 +284,9 @@ namespace form
 			            appli.resource.MapChip2.drawInfo[i] = new MySprite(i, 0, y, 0, 0, ap_.getMapImg(i).getWidth(), ap_.getMapImg(i).getHeight());
 			        }
 			        
+			        ji.close();
+					ji = null;
+
 					string flist = "readFileList.txt";
 			        // load human
 			        ji = new JarInflater(RecordStore.readRecord(appli.resource.AppData.RS_RESOURCE, appli.resource.AppData.RSRES_HUMAN));
