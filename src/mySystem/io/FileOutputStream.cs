@@ -13,7 +13,7 @@ namespace mySystem.io {
 		/// </summary>
 		/// <param name="name">ファイルの名前</param>
 		public FileOutputStream( string name) {
-			file_ = new FileStream( name, FileMode.OpenOrCreate, FileAccess.Write);
+			file_ = new FileStream( name, FileMode.Create, FileAccess.Write);
 		}
 
 		/// <summary>
