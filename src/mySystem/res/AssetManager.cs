@@ -23,6 +23,7 @@ namespace mySystem.res {
 				fileName = fileName.Replace(".dat", string.Empty);
 				fileName = fileName.Replace(".bytes", string.Empty);
 				UnityEngine.TextAsset txt = UnityEngine.Resources.Load("Data/"+fileName.Trim()) as UnityEngine.TextAsset;
+				if (txt == null) return null;
 				return new ByteArrayInputStream(txt.bytes);
 			} catch (FileNotFoundException e) {
 				mySystem.util.Log.println(e);
