@@ -381,7 +381,7 @@ namespace mySystem.surface
 					TouchPoint point = touchList[i];
 					
 					for(int k=0;k<components_.Count;k++) {
-						if(checkTouchKey(touchList,components_[k].getKey())) {
+						if(point.key == components_[k].getKey()) {
 							isTouch = false;
 							break;
 						}
@@ -755,8 +755,8 @@ namespace mySystem.surface
 						tei.pinch = 0;
 						Array.Copy(pinchStartPoint_[0], 0, tei.pinchPointBegin_[0], 0, 2);
 						Array.Copy(pinchStartPoint_[1], 0, tei.pinchPointBegin_[1], 0, 2);
-						Array.Copy(pinchPointer_[0], 0, tei.pinchPointBegin_[0], 0, 2);
-						Array.Copy(pinchPointer_[1], 0, tei.pinchPointBegin_[1], 0, 2);
+						Array.Copy(pinchPointer_[0], 0, tei.pinchPointNow_[0], 0, 2);
+						Array.Copy(pinchPointer_[1], 0, tei.pinchPointNow_[1], 0, 2);
 						taskBuffer_.Insert(it++, tei);
 					}
 					
