@@ -531,7 +531,7 @@ public class MyCanvas : Canvas_
 
     public bool setSoftLabel(string s1,string s2){
         bool result=setSoftLabel(KEY_SOFT_1,s1);
-        result=setSoftLabel(KEY_SOFT_2,s2);
+        result|=setSoftLabel(KEY_SOFT_2,s2);
         return result;
     }
     //描画領域を設定する。
@@ -888,7 +888,7 @@ public class MyCanvas : Canvas_
         int dest_y = clipY + drawOffsetPos_y;
 
         if(drawJudge_) {
-            if (drawAreaRect.x < dest_x + Width && dest_x < drawAreaRect.w && drawAreaRect.y < dest_y + Height && dest_y < drawAreaRect.h) {
+            if (drawAreaRect.x < dest_x + Width && dest_x < drawAreaRect.x + drawAreaRect.w && drawAreaRect.y < dest_y + Height && dest_y < drawAreaRect.y + drawAreaRect.h) {
                 result = true;
                 g.drawImage(img, dest_x, dest_y, U, V, Width, Height);
             }
@@ -1120,6 +1120,8 @@ public class MyCanvas : Canvas_
         float result_x2 = x[0] + drawOffsetPos_x;
         float result_y2 = y[0] + drawOffsetPos_y;
 
+        x = (float[])x.Clone();
+        y = (float[])y.Clone();
         for (int i = 0; i < x.Length; i++) {
             x[i] += drawOffsetPos_x;
             if (x[i] < result_x1) {
@@ -1138,7 +1140,7 @@ public class MyCanvas : Canvas_
                 result_y2 = y[i];
             }
         }
-        if (result_x1 < DISPLAY_AREA_WIDTH && 0 < result_x2  && result_y1 < DISPLAY_AREA_WIDTH && 0 < result_y2) {
+        if (result_x1 < DISPLAY_AREA_WIDTH && 0 < result_x2  && result_y1 < DISPLAY_AREA_HEIGHT && 0 < result_y2) {
             g.fillPolygon(x, y, vertexNum);
             return true;
         }
@@ -1180,7 +1182,7 @@ public class MyCanvas : Canvas_
     public void fillRect(Graphics g,int x, int y, int w, int h, int cr, int cg,int cb){
         x += drawOffsetPos_x;
         y += drawOffsetPos_y;
-        if (drawAreaRect.x < x + w && x < drawAreaRect.w && drawAreaRect.y < y + h && y < drawAreaRect.h)
+        if (drawAreaRect.x < x + w && x < drawAreaRect.x + drawAreaRect.w && drawAreaRect.y < y + h && y < drawAreaRect.y + drawAreaRect.h)
         {
             gc_.setColor(g, cr, cg, cb);
             g.fillRect(x, y, w, h);
@@ -1597,6 +1599,12 @@ public class MyCanvas : Canvas_
                 string text = s[i];
                 if (text == null) {
                     strLine.Add(string.Empty);
+                    if (strLine.Count >= row) {
+                        string[] str = new string[row];
+                        strLine.CopyTo(str);
+                        allLines.Add(str);
+                        strLine.Clear();
+                    }
                     continue;
                 }
 
@@ -1984,7 +1992,7 @@ public class MyCanvas : Canvas_
             absValueRange2 = absValueRange2 * -1;
         }
         int MaxRange = absValueRange1 + absValueRange2;
-        if (0 < range1 && 0 < range2)
+        if ((0 < range1 && 0 < range2) || (range1 < 0 && range2 < 0))
         {
             if (absValueRange1 < absValueRange2)
             {
