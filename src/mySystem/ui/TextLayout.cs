@@ -231,7 +231,7 @@ namespace mySystem.ui
 			Font font = new Font(font_);
 			font.adjustFontSize( scaleRatio_);
 
-			int stringHeight = font_.getHeight();
+			int stringHeight = font.getHeight();
 			float boxX = 0;
 			float boxY = 0;
 			float xpos = 0;
@@ -262,7 +262,7 @@ namespace mySystem.ui
 						// 特殊文字検索
 						if (tail-i > 32) {
 							// 32は仮決め定数
-							continue;
+							tail = i;
 						}
 						int tag = -1;
 						string tagStr = replaceString.Substring(i, tail+1-i);
@@ -386,7 +386,7 @@ namespace mySystem.ui
 				if (!returnFlag && width_ != -1 && xpos+charWidth > width_-boxX) {
 					// フォーマット設定時は次の文字が句読点だったら禁則する
 					if (format_ && (c == 12290 || c == 12289)) {
-						charWidth = 0;
+						returnFlag = false;
 					} else {
 						returnFlag = true;
 					}
