@@ -90,9 +90,10 @@ namespace mySystem.ui
 		public int show()
 		{
 			// Android側のDialog作成
-			AndroidJavaObject dialog = new AndroidJavaObject("bririlin.android.ui.Dialog", type_, title_);
-			dialog.Call("setText", msg_);
-			result_ = dialog.Call<int>("show");
+			using (AndroidJavaObject dialog = new AndroidJavaObject("bririlin.android.ui.Dialog", type_, title_)) {
+				dialog.Call("setText", msg_);
+				result_ = dialog.Call<int>("show");
+			}
 			if (result_ == BUTTON_YES || result_ == BUTTON_OK) { if (onYes != null) onYes(); }
 			else if (result_ == BUTTON_NO) { if (onNo != null) onNo(); }
 			else if (result_ == BUTTON_CANCEL) { if (onCancel != null) onCancel(); }
