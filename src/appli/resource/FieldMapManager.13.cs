@@ -1115,7 +1115,7 @@ namespace appli.resource
 						if (findFishInfo(chip, id) == null)
 						{
 							chip.setFishInfo.Add(new int[] { id, 1 });
-							addFishParam(chip, id, 1);
+							addFishParam(chip, id, 2);	// 放流と同じく種類の分と、住みついた1匹の分
 						}
 					}
 					for (int k = 0; k < chip.setFishInfo.Count; k++)
