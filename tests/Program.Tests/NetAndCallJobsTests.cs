@@ -170,6 +170,16 @@ public class NetAndCallJobsTests
 			Assert.True(labelY("公园") > labelY("钓"));						// <br> starts a new line
 			Assert.Equal(labelY("钓"), labelY("鱼"));						// the coloured block stays on its line
 			Assert.True(labelX("场") > labelX("鱼"));
+			layout = new mySystem.ui.TextLayout(false);
+			layout.setTextFormat(true);
+			layout.setText("公园");
+			layout.draw(gr, 10, 100);										// laid out at the graphics' scale
+			layout.setSize(layout.getTextWidth() + 1, 100);
+			layout.setText("公园。");
+			layout.flush();
+			layout.draw(gr, 10, 100);
+			EngineHost.RunFrame();
+			label("公园。");												// a full stop at the line's end stays on it
 		}
 	}
 

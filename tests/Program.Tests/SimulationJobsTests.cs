@@ -227,7 +227,9 @@ public class SimulationJobsTests
 	{
 		using (Game g = start()) {
 			weekEnds(39);	// year 1, month 11, week 1
+			pl.moneyTable[Player.TABLE_TIME_WEEK][0][Player.TABLE_MONEY_IN] = 100;
 			Assert.True(until(g, "秋天的观光季节到了", 100, 1), g.screenText());
+			Assert.Equal(0, pl.moneyTable[Player.TABLE_TIME_WEEK][0][Player.TABLE_MONEY_IN]);	// the week's block ran on the news' frame too
 			answer(g, 20);
 			pl.stateList[Player.STATE_DAY] = 47;
 			pl.stateList[Player.STATE_HOUR] = FieldMapManager.TimeDayWidth * 3 / 4 - 3;

@@ -158,12 +158,16 @@ public class TileJobsTests
 		using (Game g = map()) {
 			MapChip2 pond = chip(3, 6);
 			int id = ((int[])pond.setFishInfo[0])[MapChip2.SET_FISH_INFO_FISH_ID];
+			Fish fish = ap().defFishData[id];
+			int[] param = { pond.defParamSightseeing, pond.defParamNature, pond.defPramaPopular };
 			g.run(TO_POND).run("key Return", "frames 10", "key Return", "frames 10", "key Return", "frames 10");
 			keys(g, "DownArrow", 2);
 			g.run("key Return", "frames 10");
 			Assert.Contains("鱼的变更", g.screenText());
 			g.run("key Return", "frames 10", "key LeftArrow", "frames 3", "key Return", "frames 10");	// 是: removed
 			Assert.Equal(0, pond.setFishInfo.Count);
+			Assert.Equal(new[] { param[0] - fish.addParamSightseeing, param[1] - fish.addParamNature, param[2] - fish.addPramaPopular },
+				new[] { pond.defParamSightseeing, pond.defParamNature, pond.defPramaPopular });	// the species' bonus of its stocking goes too
 			g.run("key Return", "frames 10", "key Return", "frames 10");	// nothing caught yet: SELECT only goes back
 			Assert.Equal(0, pond.setFishInfo.Count);
 			ap().player.fishPictureBook[id][Player.FISHING_NUM] = 1;		// as after a catch (J26)
@@ -172,6 +176,7 @@ public class TileJobsTests
 			g.run("key Return", "frames 10");
 			Assert.Equal(1, pond.setFishInfo.Count);
 			Assert.Equal(id, ((int[])pond.setFishInfo[0])[MapChip2.SET_FISH_INFO_FISH_ID]);
+			Assert.Equal(param, new[] { pond.defParamSightseeing, pond.defParamNature, pond.defPramaPopular });
 		}
 	}
 
