@@ -321,7 +321,7 @@ namespace appli.obj
             {
                 natureLevel++;
             }
-            if (BONUS_WEEK_RATE < naturePoint)
+            if (150 < naturePoint)
             {
                 natureLevel++;
             }

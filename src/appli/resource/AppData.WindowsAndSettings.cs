@@ -156,7 +156,7 @@ namespace appli.resource
 			gc_.setColor(g, Graphics.WHITE);
 			for (int i = 0; i < T_Menu.Length; i++)
 			{
-				gc_.drawStringBold(g, T_Menu[i], tx + EV_MSG_WORK_POINT_SIZE_UP + 20, ty + 10 + i * MENU_H, Graphics.getColorOfRGB(50, 74, 132), Graphics.ANCHOR_CENTER);
+				gc_.drawStringBold(g, T_Menu[i], tx + 26 + 20, ty + 10 + i * MENU_H, Graphics.getColorOfRGB(50, 74, 132), Graphics.ANCHOR_CENTER);
 			}
 			if (nowFocus)
 			{
@@ -243,7 +243,7 @@ namespace appli.resource
 			}
 			if (type == WINDOW_TYPE_TALK)
 			{
-				drawBox(g, num + 11, num2 + num3 + 12, w - 22, h - num3 - num4 - EV_MSG_WORK_POINT_SIZE_UP + 3);
+				drawBox(g, num + 11, num2 + num3 + 12, w - 22, h - num3 - num4 - 26 + 3);
 			}
 			if (type == WINDOW_TYPE_INFO)
 			{

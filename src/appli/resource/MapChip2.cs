@@ -843,7 +843,7 @@ namespace appli.resource
 
 					if (angle == AppData.ANGLE_TOP)
 					{
-						chipH = drawInfo[img].h - (CHIP_SIZE_H - TYPE_EVENT_FIELD);
+						chipH = drawInfo[img].h - (CHIP_SIZE_H - 14);
 						if (0 < chipH)
 						{
 							Image im = ap_.getMapImg(drawInfo[img].imageID);
@@ -867,9 +867,9 @@ namespace appli.resource
 							if (tourFlag == AppData.YES)
 							{
 								gc_.drawImage(g, ap_.getCommonImg(AppData.COMMON_IMG_COMMON),
-								              pos.x + TYPE_RIVER_T_L,
+								              pos.x + 38,
 								              pos.y - 3,
-								              175, 1, TYPE_ROAD_LV_1, TYPE_BUS_STOP_LV_2);
+								              175, 1, 24, 23);
 
 							}
 
@@ -903,9 +903,9 @@ namespace appli.resource
 					if (tourFlag == AppData.YES)
 					{
 						gc_.drawImage(g, ap_.getCommonImg(AppData.COMMON_IMG_COMMON),
-						              pos.x + TYPE_RIVER_T_L,
+						              pos.x + 38,
 						              pos.y - 3,
-						              175, 1, TYPE_ROAD_LV_1, TYPE_BUS_STOP_LV_2);
+						              175, 1, 24, 23);
 						
 					}
 				}
@@ -927,7 +927,7 @@ namespace appli.resource
 
 						if (angle == AppData.ANGLE_TOP)
 						{
-							chipH = drawInfo[img].h - (CHIP_SIZE_H - TYPE_EVENT_FIELD);
+							chipH = drawInfo[img].h - (CHIP_SIZE_H - 14);
 							if (0 < chipH)
 							{
 								gc_.drawImage(g, ap_.getMapImg(AppData.MAP_IMG_HIDE_CHIP), 

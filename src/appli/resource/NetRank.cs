@@ -309,7 +309,7 @@ namespace appli.resource
                 }
                 catch (Exception t)
                 {
-                    Dialog dialog = new Dialog(Dialog.BUTTON_OK, AppData.STRTBL[AppData.STR_ERROR]);
+                    Dialog dialog = new Dialog(Dialog.DIALOG_WARNING, AppData.STRTBL[AppData.STR_ERROR]);
                     dialog.setText(AppData.STRTBL[AppData.STR_ERROR_HASSEI]);
                     dialog.show();
                 }
@@ -737,7 +737,7 @@ namespace appli.resource
 
                 if (state_ == STATE_ERROR)
                 {
-                    Dialog dialog = new Dialog(Dialog.BUTTON_OK, "错误");
+                    Dialog dialog = new Dialog(Dialog.DIALOG_WARNING, "错误");
                     dialog.setText(error_);
                     dialog.show();
                     if(MyConnection.errorCode_ == MyConnection.HTTP_NOMYMENU) {
@@ -769,7 +769,7 @@ namespace appli.resource
                     {
                         appData.systemSettingInfo_[AppData.SYSTEM_NEXT_REGIST_CHECK_NUM] = 0;
                         appData.saveSettingData();
-                        Dialog dialog = new Dialog(Dialog.BUTTON_OK, "通信结果");
+                        Dialog dialog = new Dialog(Dialog.DIALOG_WARNING, "通信结果");
                         dialog.setText("实行版本升级");
                         dialog.show();
                         state_ = STATE_VERSIONUP;

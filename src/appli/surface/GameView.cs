@@ -322,11 +322,11 @@ namespace appli.surface {
 			}
 
 			if (upper != null) {
-				upper.y -= ID_LIST;
-				upper.height += ID_LIST;
+				upper.y -= 10;
+				upper.height += 10;
 			}
 			if (lower != null) {
-				lower.height += ID_LIST;
+				lower.height += 10;
 			}
 			// スクロールボタンを追加
 			if (upper != null && scroll != null) {
@@ -350,11 +350,11 @@ namespace appli.surface {
 				int a2 = scroll.option.args[1];		// 表示可能数
 				if (a1 <= a2) {
 					scroll.option.flag_ |= TouchOption.FLAG_MIN_PRIORITY;
-					scroll.x += ID_PLUS;
+					scroll.x += 20;
 					for(int i=0;i<touchCount;++i) {
 						TouchComponent c = getComponent(i);
 						if (c.id == ID_SLIST) {
-							c.width += ID_PLUS;
+							c.width += 20;
 						}
 					}
 				}
@@ -385,7 +385,7 @@ namespace appli.surface {
 					int y = p[2];
 					int w = p[3];
 					int h = p[4];
-					if (p[3] > ID_ARROW_UD_PRESS && p[4] > ID_ARROW_UD_PRESS) {
+					if (p[3] > 30 && p[4] > 30) {
 						EDGE_MIN = 2;		// テキストボックスは少し厚めにして見やすくしておく
 						EDGE_MAX = 3;
 						x += EDGE_MIN * 2;
@@ -514,25 +514,25 @@ namespace appli.surface {
 			if (g != null) {
 				if (id == ID_MINUS) {		// マイナス
 					if (checkTouch(id, value)) {
-						drawImage(g, x+w-ID_VSCROLLBAR3, y+h/2, TEX_MINUS_L);
+						drawImage(g, x+w-15, y+h/2, TEX_MINUS_L);
 					} else {
-						drawImage(g, x+w-ID_VSCROLLBAR3, y+h/2, TEX_MINUS);
+						drawImage(g, x+w-15, y+h/2, TEX_MINUS);
 					}
 				} else if (id == ID_PLUS) {	// プラス
 					if (checkTouch(id, value)) {
-						drawImage(g, x+ID_VSCROLLBAR3, y+h/2, TEX_PLUS_L);
+						drawImage(g, x+15, y+h/2, TEX_PLUS_L);
 					} else {
-						drawImage(g, x+ID_VSCROLLBAR3, y+h/2, TEX_PLUS);
+						drawImage(g, x+15, y+h/2, TEX_PLUS);
 					}
 				} else if (id == ID_TRACKBAR) {		// トラックバー
 					int ly = y + (h - 4) / 2;
-					g.setColor(ID_ARROW_UD_PRESS,ID_ARROW_UD_PRESS,ID_ARROW_UD_PRESS);
+					g.setColor(30,30,30);
 					g.fillRect(x + 1, ly, w - 2, 4);
 					g.fillRect(x, ly + 1, w, 2);
 					int pos = (w - 2) / (opt.dragCell[4] - 1);
 					drawImage(g, x + get(value) * pos, ly + 2, TEX_TRACK_BAR);
-					x = x + get(value) * pos - ID_VSCROLLBAR3;
-					w = ID_SIDE_KEY;
+					x = x + get(value) * pos - 15;
+					w = 32;
 				} else if (id == ID_VSCROLLBAR ||		// スクロールバー
 					id == ID_VSCROLLBAR2 ||				// 垂直スクロールバー2
 					id == ID_VSCROLLBAR3) {				// 垂直スクロールバー3
@@ -601,7 +601,7 @@ namespace appli.surface {
 									}
 								}
 							}
-							x -= ID_ARROW_UD_PRESS;
+							x -= 30;
 							y =  -1000;
 							w = 125;
 							h = 2000;
@@ -736,8 +736,8 @@ namespace appli.surface {
 						}
 						opt.flag_ |= TouchOption.FLAG_TOP_PRIORITY;
 					} else {			// 優先オーバーレイは同じところを塞いでしまうので邪魔
-						top -= ID_PLUS;
-						bottom += ID_PLUS;
+						top -= 20;
+						bottom += 20;
 					}
 					break;
 				case ID_TRACKBAR:		// トラックバー
@@ -804,7 +804,7 @@ namespace appli.surface {
 				// 当り判定する
 				int cBits = 0;
 				if (TOUCHPARAMS[id][TPARAM_COLLISION] == 1) {
-					cBits |= 1<<(id & (ID_BUTTON));
+					cBits |= 1<<(id & 0x1F);
 				}
 				if (opt != null) {
 					cBits |= opt.collisionBits;
@@ -816,7 +816,7 @@ namespace appli.surface {
 
 					int cBits2 = 0;
 					if (TOUCHPARAMS[c2.id][TPARAM_COLLISION] == 1) {
-						cBits2 |= 1<<(c2.id & (ID_BUTTON));
+						cBits2 |= 1<<(c2.id & 0x1F);
 					}
 					if (c2.option != null) {
 						cBits2 |= c2.option.collisionBits;
@@ -1241,7 +1241,7 @@ namespace appli.surface {
 
 			int id = v & 0xffff;
 			switch(type) {
-			case ID_VSCROLLBTN:
+			case TouchEvent.TOUCH_MOVE_E:
 				// 上下１つずつ動かす
 				if (id == 0 && get(vs) > 0) {
 					set(vs, get(vs) - 1, e.component);
@@ -1324,7 +1324,7 @@ namespace appli.surface {
 		}
 		protected void onTouchOver(int type, int v, TouchEvent e) {
 			switch(type) {
-			case ID_VSCROLLBTN:
+			case TouchEvent.TOUCH_MOVE_E:
 				set(v, e.component);
 				break;
 			}
@@ -1416,7 +1416,7 @@ namespace appli.surface {
 			if (type == 0) {
 				g.setColor(Graphics.getColorOfRGB(230, 235, 158));
 				g.drawRect2(x,y,w,h);
-				g.setColor(Graphics.getColorOfRGB(79, 67, ID_VSCROLLBTN));
+				g.setColor(Graphics.getColorOfRGB(79, 67, 13));
 				g.fillRect(x+1,y+1,w-2,h-2);
 			} else {
 				g.setColor(Graphics.getColorOfRGB(168, 95, 80));
@@ -1453,7 +1453,7 @@ namespace appli.surface {
 			if (type == 0) {
 				int clr = touch 
 					? Graphics.getColorOfRGB(175, 255, 61)
-					: Graphics.getColorOfRGB(255, 178, ID_UNMARKER);
+					: Graphics.getColorOfRGB(255, 178, 16);
 
 				c2 = clr;
 				c1 = clr;
@@ -1462,8 +1462,8 @@ namespace appli.surface {
 					c1 = Graphics.getColorOfRGB(175, 255, 61);
 					c2 = Graphics.getColorOfRGB(175, 255, 61);
 				} else {
-					c1 = Graphics.getColorOfRGB(255, 178, ID_UNMARKER);
-					c2 = Graphics.getColorOfRGB(255, 178, ID_UNMARKER);
+					c1 = Graphics.getColorOfRGB(255, 178, 16);
+					c2 = Graphics.getColorOfRGB(255, 178, 16);
 				}
 			}
 			g.setColor(c1);
