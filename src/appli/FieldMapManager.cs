@@ -495,7 +495,7 @@ namespace appli
                     mapChip.cardBalloonCount = 0;
                 }
                 this.selectPanelConnectAddRatio_ = num;
-                if (this.selectPanel_.chipType == 31)
+                if (this.selectPanel_.chipType == MapChip2.TYPE_SEA_PORT)
                 {
                     this.deleteStewardWindow(ObjectBase.HITUJI_TALK_TYPE_CARD_BIRTH);
                     this.selectPanel_.newFishBalloonCount = 0;

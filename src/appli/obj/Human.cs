@@ -471,13 +471,13 @@ namespace appli.obj {
                             for (int i = 0; i < hotels.Count; i++) {
                                 appli.resource.MapChip2 hotel = (appli.resource.MapChip2)hotels[i];
                                 int hotelKind = -1;
-                                if (hotel.chipType == 18) {
+                                if (hotel.chipType == MapChip2.TYPE_HOTEL_LV_1) {
                                     hotelKind = 0;
                                 }
-                                if (hotel.chipType == 19) {
+                                if (hotel.chipType == MapChip2.TYPE_HOTEL_LV_2) {
                                     hotelKind = 1;
                                 }
-                                if (hotel.chipType == 20) {
+                                if (hotel.chipType == MapChip2.TYPE_HOTEL_LV_3) {
                                     hotelKind = 2;
                                 }
                                 int lv = hotel.getLv();

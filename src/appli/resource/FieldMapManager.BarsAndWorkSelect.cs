@@ -298,7 +298,7 @@ namespace appli.resource
 
 		// マップチップの情報表示
 		private void drawUpBarPanelInfo(Graphics g, MapChip2 chip, bool work) {
-			if (chip != null && (chip.defType != MapChip2.DEF_TYPE_ROAD || chip.chipType == 31)) {
+			if (chip != null && (chip.defType != MapChip2.DEF_TYPE_ROAD || chip.chipType == MapChip2.TYPE_SEA_PORT)) {
 				MapChip2 parent = null;
 				parent = getParentPanel(chip.Apos.x, chip.Apos.y);
 				if (parent == null) {
@@ -307,7 +307,7 @@ namespace appli.resource
 				
 				string name = string.Empty;
 				
-				if (parent.chipType == 31) {
+				if (parent.chipType == MapChip2.TYPE_SEA_PORT) {
 					name = AppData.STRTBL[AppData.STR_UMI];
 				} else {
 					name = ap_.panelEventList[parent.getEventType()].panelName[parent.getLv()];

@@ -63,9 +63,9 @@ public partial class FieldMapManager
 				//電車のパネルをオープンする
 				for (int j = 0; j < mapData.Length; j++) {
 					for (int k = 0; k < mapData [j].Length; k++) {
-						if ( mapData[j][k].chipType == 26
-							|| mapData[j][k].chipType == 27
-							|| mapData[j][k].chipType == 28 ) {
+						if ( mapData[j][k].chipType == MapChip2.TYPE_STATION_LV_1
+							|| mapData[j][k].chipType == MapChip2.TYPE_STATION_LV_2
+							|| mapData[j][k].chipType == MapChip2.TYPE_RAILWAY ) {
 							
 							//アニメーションをして表示
 							mapData[j][k].panelOpenEffectFlag = AppData.YES;
@@ -78,7 +78,7 @@ public partial class FieldMapManager
 				for (int j = 0; j < mapData.Length; j++) {
 					for (int k = 0; k < mapData [j].Length; k++) {
 
-						if( mapData[j][k].chipType == 26
+						if( mapData[j][k].chipType == MapChip2.TYPE_STATION_LV_1
 							){
 							mapData[j][k].chipType = 27;
 						}
@@ -89,9 +89,9 @@ public partial class FieldMapManager
 				for (int j = 0; j < mapData.Length; j++) {
 					for (int k = 0; k < mapData [j].Length; k++) {
 						
-						if ( mapData[j][k].chipType == 29 
-							|| mapData[j][k].chipType == 30 
-							|| mapData[j][k].chipType == 31 ) {
+						if ( mapData[j][k].chipType == MapChip2.TYPE_SEA 
+							|| mapData[j][k].chipType == MapChip2.TYPE_SEA_SAND 
+							|| mapData[j][k].chipType == MapChip2.TYPE_SEA_PORT ) {
 							//アニメーションをして表示
 							mapData[j][k].panelOpenEffectFlag = AppData.YES;
 						}

@@ -48,7 +48,7 @@ namespace appli.resource {
 					g.scale(scale_ * view_.getScaleRatio() / 100, false);
 					MapChip2 mc = getMapChip(arrayPos_.x, arrayPos_.y);
 					if (mc != null) {
-						if (mc.defType != MapChip2.DEF_TYPE_ROAD || mc.chipType == 31) {
+						if (mc.defType != MapChip2.DEF_TYPE_ROAD || mc.chipType == MapChip2.TYPE_SEA_PORT) {
 							int pos_x = arrayPos_.x * MapChip2.STEP_X - arrayPos_.y * MapChip2.STEP_X;
 							int pos_y = arrayPos_.y * MapChip2.STEP_Y + arrayPos_.x * MapChip2.STEP_Y;
 							gc_.drawImage(g, ap_.getCommonImg(AppData.COMMON_IMG_SELECT_PANEL), pos_x + 8, pos_y + 4, 0, 0, 64, 31);
@@ -57,7 +57,7 @@ namespace appli.resource {
 					gc_.drawImage(g, ap_.getCommonImg(AppData.COMMON_IMG_COMMON), cursorX_, cursorY_, 136, 31, 12, 18);
 					g.scale(nowScale);
 					if (mc != null) {
-						if (mc.defType != MapChip2.DEF_TYPE_ROAD || mc.chipType == 31) {
+						if (mc.defType != MapChip2.DEF_TYPE_ROAD || mc.chipType == MapChip2.TYPE_SEA_PORT) {
 							MyCanvas.unuseCamera();
 							drawUpBarPanelInfo(g, mc, false);
 							MyCanvas.useCamera();

@@ -174,7 +174,7 @@ namespace appli.resource
                             // hotel at HOTEL_INIT, or ground with no pending sub-event. This keeps
                             // taps from reaching the menu while a sub-window is in use.
                             if ((selectPanel_.defType == MapChip2.DEF_TYPE_INFO_OFFICE && officeExeNum_ == OFFICE_INIT) ||
-                                ((selectPanel_.defType == MapChip2.DEF_TYPE_FISHING_AREA || selectPanel_.chipType == 31) && fishChangeExeNum_ == FISH_CHANGE_INIT && addFoodExeNum_ == ADD_FOOD_INIT) ||
+                                ((selectPanel_.defType == MapChip2.DEF_TYPE_FISHING_AREA || selectPanel_.chipType == MapChip2.TYPE_SEA_PORT) && fishChangeExeNum_ == FISH_CHANGE_INIT && addFoodExeNum_ == ADD_FOOD_INIT) ||
                                 (selectPanel_.defType == MapChip2.DEF_TYPE_HOTEL && hotelProExeNum_ == HOTEL_INIT) ||
                                 (selectPanel_.defType == MapChip2.DEF_TYPE_GROUND && ap_.subEvent.Count == 0))
                             {
@@ -202,7 +202,7 @@ namespace appli.resource
                     string chipWindowName = string.Empty;
                     // Chip type 31 takes a fixed name from the string table. Every other tile
                     // looks up its name by event type and level.
-                    if (selectPanel_.chipType == 31)
+                    if (selectPanel_.chipType == MapChip2.TYPE_SEA_PORT)
                     {
                         chipWindowName = AppData.STRTBL[AppData.STR_UMI];
                     }
@@ -233,7 +233,7 @@ namespace appli.resource
                     // Only one stats layout is drawn. Chip type 31 gets a single explanation line,
                     // the info office and the hotel get a fee, visitors and upkeep table, and all
                     // other tiles get the parameter layout further down.
-                    if (selectPanel_.chipType == 31)
+                    if (selectPanel_.chipType == MapChip2.TYPE_SEA_PORT)
                     {
                         gc_.setColor(g, MyCanvas.DEFAULT_COLOR_BLACK);
                         gc_.drawAnchorString(g, AppData.STRTBL[AppData.STR_UMI_EXPL], 0, panelStartY + 35, 240, 0, MyCanvas.ANCHOR_WIDTH_CENTER);
@@ -887,16 +887,16 @@ namespace appli.resource
                                 // and 20 take the level 1, 2 and 3 maxima. Any other chip type
                                 // leaves 0, so no rows and no free-slot text are drawn.
                                 int officeMaxNum = 0;
-                                if (selectPanel_.chipType == 18)
+                                if (selectPanel_.chipType == MapChip2.TYPE_HOTEL_LV_1)
                                 {
                                     officeMaxNum = MapChip2.SET_HOTEL_LV_1_MAX;
 
                                 }
-                                if (selectPanel_.chipType == 19)
+                                if (selectPanel_.chipType == MapChip2.TYPE_HOTEL_LV_2)
                                 {
                                     officeMaxNum = MapChip2.SET_HOTEL_LV_2_MAX;
                                 }
-                                if (selectPanel_.chipType == 20)
+                                if (selectPanel_.chipType == MapChip2.TYPE_HOTEL_LV_3)
                                 {
                                     officeMaxNum = MapChip2.SET_HOTEL_LV_3_MAX;
                                 }

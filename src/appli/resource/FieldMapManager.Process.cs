@@ -284,7 +284,7 @@ namespace appli.resource {
                 for (i = 0; i < mapData.Length; i++) {
                     for (j = 0; j < mapData[i].Length; j++) {
                         if (mapData[i][j].unLockState == MapChip2.UNLOCK_STATE_OFF) {
-                            if (mapData[i][j].chipType == 26 || mapData[i][j].chipType == 27) {
+                            if (mapData[i][j].chipType == MapChip2.TYPE_STATION_LV_1 || mapData[i][j].chipType == MapChip2.TYPE_STATION_LV_2) {
                                 vehicleOKFlag = true;
                             }
                         }
@@ -871,7 +871,7 @@ namespace appli.resource {
                     else {
                         MapChip2 tmp;
                         tmp = getMapChip(arrayPos_.x, arrayPos_.y);
-                        if (tmp != null && tmp.chipType == 31) {
+                        if (tmp != null && tmp.chipType == MapChip2.TYPE_SEA_PORT) {
                             proExeNum_ = PRO_SELECT_MAP_CHIP;
                             initSelectMapChip();
                         }

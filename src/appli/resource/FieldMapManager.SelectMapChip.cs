@@ -670,15 +670,15 @@ namespace appli.resource {
                             // MapChip2.SET_HOTEL_LV_1_MAX, LV_2_MAX and LV_3_MAX. It is then
                             // limited to the set dishes plus one empty row.
                             int slotCount = 0;
-                            if (this.selectPanel_.chipType == 18) {
+                            if (this.selectPanel_.chipType == MapChip2.TYPE_HOTEL_LV_1) {
                                 slotCount = MapChip2.SET_HOTEL_LV_1_MAX;
                             }
 
-                            if (this.selectPanel_.chipType == 19) {
+                            if (this.selectPanel_.chipType == MapChip2.TYPE_HOTEL_LV_2) {
                                 slotCount = MapChip2.SET_HOTEL_LV_2_MAX;
                             }
 
-                            if (this.selectPanel_.chipType == 20) {
+                            if (this.selectPanel_.chipType == MapChip2.TYPE_HOTEL_LV_3) {
                                 slotCount = MapChip2.SET_HOTEL_LV_3_MAX;
                             }
 

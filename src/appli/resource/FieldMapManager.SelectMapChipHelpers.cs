@@ -42,11 +42,11 @@ namespace appli.resource
 		{
 			hotelSelectList_ = new System.Collections.Generic.List<object>();
 			int hotelType = - 1;
-			if (selectPanel_.chipType == 18)
+			if (selectPanel_.chipType == MapChip2.TYPE_HOTEL_LV_1)
 				hotelType = 0;
-			if (selectPanel_.chipType == 19)
+			if (selectPanel_.chipType == MapChip2.TYPE_HOTEL_LV_2)
 				hotelType = 1;
-			if (selectPanel_.chipType == 20)
+			if (selectPanel_.chipType == MapChip2.TYPE_HOTEL_LV_3)
 				hotelType = 2;
 			int num = 0;
 			for (int i = 0; i < ap_.player.openDish.Length; i++)
