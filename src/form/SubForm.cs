@@ -351,8 +351,7 @@ namespace form
 		public static SubForm makeDialog(System.String text)
 		{
 			// 「是」「否」でなく、了解の場合
-			SubForm form = SubForm.makeDialog(text, System.String.Empty);
-			return form;
+			return SubForm.makeDialog(text, System.String.Empty);
 		}
 
 		/// <summary>
@@ -741,7 +740,7 @@ namespace form
 			int[][] menuWork = new int[menus_.Length + 1][];
 			if (menus_.Length > 0)
 			{
-				System.Array.Copy((int[][]) menus_, 0, menuWork, 0, menus_.Length);
+				System.Array.Copy(menus_, 0, menuWork, 0, menus_.Length);
 			}
 			menuWork[menuWork.Length - 1] = new int[]{menuId, state};
 			this.menus_ = menuWork;

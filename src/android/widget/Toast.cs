@@ -37,9 +37,7 @@ public class Toast {
 	}
 	
 	public static Toast makeText(string text) {
-		Toast toast = new Toast(text);
-		
-		return toast;
+		return new Toast(text);
 	}
 	
 	public static void show(string text) {

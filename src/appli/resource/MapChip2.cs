@@ -403,7 +403,7 @@ namespace appli.resource
 							if (script_check_type == HotelList.SCR_TYPE_NONE)
 							{
 								setHotelInfo.Add
-									(new int[]{(int)i});
+									(new int[]{i});
 							}
 						}
 					}
@@ -428,7 +428,7 @@ namespace appli.resource
 			{
 				if (ap_.officeList[i].script[0][InfoOffice.COMMAND_TYPE] == InfoOffice.SCR_TYPE_NONE)
 				{
-					setInfoOffice.Add(new int[]{(int)i});
+					setInfoOffice.Add(new int[]{i});
 				}
 			}
 		}

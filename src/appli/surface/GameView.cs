@@ -663,7 +663,7 @@ namespace appli.surface {
 					int col = Graphics.getColorOfRGB(0xef,0x9a,0x16);
 					if ((opt.flag_ & TouchOption.FLAG_TOUCH_F_RECT) != 0 && get(value) != (value & 0xffff)) {
 						g.setColor(col);
-						int opacity = (int)(96 * System.Math.Sin((double)((loopFrame_ % 45) * 4 * 3.1415926535897932384626433832795 / 180)));
+						int opacity = (int)(96 * System.Math.Sin((loopFrame_ % 45) * 4 * 3.1415926535897932384626433832795 / 180));
 						g.setRenderMode(Graphics.OP_ADD, opacity, 255 - opacity);
 						if (opt.args != null) {
 							g.fillRect(opt.args[0] + originX, opt.args[1] + originY, opt.args[2], opt.args[3]);
@@ -1478,8 +1478,7 @@ namespace appli.surface {
 		/// </summary>
 		public TouchEffect addEffect(int id, int x, int y, int imgId, TouchComponent c) {
 			if (imgId == -1) {
-				TouchEffect toucheft = effMan_.addEffect(this, id, x, y, c, null);
-				return toucheft;
+				return effMan_.addEffect(this, id, x, y, c, null);
 			}
 
 			int[] tex = TEXTURES[imgId];
@@ -1493,8 +1492,7 @@ namespace appli.surface {
 				             tex[T_W] * per,tex[T_H] * per }
 				};
 
-			TouchEffect toucheff = effMan_.addEffect(this, id, x + tex[T_X] * per2_3, y + tex[T_Y] * per2_3, c, info);
-			return toucheff;
+			return effMan_.addEffect(this, id, x + tex[T_X] * per2_3, y + tex[T_Y] * per2_3, c, info);
 		}
 	}
 }

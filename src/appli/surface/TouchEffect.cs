@@ -112,7 +112,7 @@ namespace appli.surface
 				float[] param = (float[]) o[1];
 				// Fades and grows each step: at step 4 with scale 1, alpha is 88 and the image is
 				// 10 px wider and taller, shifted left and up by 5 so it stays centred.
-				int alpha = (int) (160 - 18 * now);
+				int alpha = 160 - 18 * now;
 				if (alpha <= 0)
 					return ;
 				float cw = now * 2.5f * scale;
@@ -136,7 +136,7 @@ namespace appli.surface
 
 				// Drawn additively with the fading alpha, then put back to plain replace so later
 				// drawing is unaffected.
-				g.setRenderMode(Graphics.OP_ADD,(int) alpha,(int) ( 255 - alpha));
+				g.setRenderMode(Graphics.OP_ADD,alpha, 255 - alpha);
 				g.drawScaledImage(image, dx, dy, dw + cw, dh + ch, 
 					(int) (param[2] + 0.5f), (int) (param[3] + 0.5f), (int) (param[4] + 0.5f), (int) (param[5] + 0.5f));
 				g.setRenderMode(Graphics.OP_REPL, 255, 0);

@@ -66,7 +66,7 @@ namespace mySystem.graph
 			}
 			float t = ((float)frame) / ((float)length);
 			float sinF = ((float)System.Math.Sin(3.1415927f * t));
-			float value = (float)(v0 + (v1 - v0) * (t + edging / 314.15927f * sinF));
+			float value = v0 + (v1 - v0) * (t + edging / 314.15927f * sinF);
 			int iValue = (int)value;
 			if (v0 < v1) {
 				if (iValue < v0) {
@@ -104,7 +104,7 @@ namespace mySystem.graph
 			}
 			float t = ((float)frame) / ((float)length);
 			float sinF = ((float)System.Math.Sin(3.1415927f * t));
-			float value = (float)(v0 + (v1 - v0) * (t + edging / 314.15927f * sinF));
+			float value = v0 + (v1 - v0) * (t + edging / 314.15927f * sinF);
 			long lValue = (long)value;
 			if (v0 < v1) {
 				if (lValue < v0) {
@@ -142,7 +142,7 @@ namespace mySystem.graph
 			}
 			float t = ((float)frame) / ((float)length);
 			float sinF = ((float)System.Math.Sin(3.1415927f * t));
-			float value = (float)(v0 + (v1 - v0) * (t + edging / 314.15927f * sinF));
+			float value = v0 + (v1 - v0) * (t + edging / 314.15927f * sinF);
 			float iValue = value;
 			if (v0 < v1) {
 				if (iValue < v0) {

@@ -234,9 +234,7 @@ class RecordStore {
 	/// <returns>オープンしたレコードストア</returns>
 	public static RecordStore openRecordStore(int rsId) {
 
-		RecordStore rs = new RecordStore(rsId);
-
-		return rs;
+		return new RecordStore(rsId);
 	}
 
 	/// <summary>指定した名前のレコードストアを開く。</summary>

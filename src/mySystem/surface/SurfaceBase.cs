@@ -668,10 +668,10 @@ namespace mySystem.surface
 							if(opt != null && opt.dragCell != null) {
 								TouchEvent ev = createTouchEvent(TouchEvent.DRAG_MOVE_CELL,c);
 								if(opt.dragCell[4] > 1) {
-									ev.dx = (int)((tx - opt.dragCell[0]) / (opt.dragCell[2] / opt.dragCell[4]));
+									ev.dx = (tx - opt.dragCell[0]) / (opt.dragCell[2] / opt.dragCell[4]);
 								}
 								if(opt.dragCell[5] > 1) {
-									ev.dy = (int)((ty - opt.dragCell[1]) / (opt.dragCell[3] / opt.dragCell[5]));
+									ev.dy = (ty - opt.dragCell[1]) / (opt.dragCell[3] / opt.dragCell[5]);
 								}
 							
 								// 横固定

@@ -46,8 +46,7 @@ public class Font {
 	private static readonly int[] HEIGHT = { 12, 24, 30 };
 
 	public static Font getFont(int type) {
-		Font font = new Font();
-		return font;
+		return new Font();
 	}
 
 	public int stringWidth(string str)

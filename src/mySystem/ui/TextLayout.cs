@@ -375,9 +375,9 @@ namespace mySystem.ui
 				float charWidth = 0;
 				if (c != '\n' && c != '\r') {
 					if (tmpTb != null) {
-						charWidth = (float)font.stringWidthF(tmpTb.text_ + c) - tmpTb.width_;
+						charWidth = font.stringWidthF(tmpTb.text_ + c) - tmpTb.width_;
 					} else {
-						charWidth = (float)font.stringWidthF(c.ToString());
+						charWidth = font.stringWidthF(c.ToString());
 					}
 				}
 
@@ -424,7 +424,7 @@ namespace mySystem.ui
 									}
 								}
 							}
-							wordWidth += (float)font.stringWidthF(oneWordChar.ToString());
+							wordWidth += font.stringWidthF(oneWordChar.ToString());
 						}
 
 						if (width_ != -1 && xpos + wordWidth > width_-boxX) {
@@ -478,7 +478,7 @@ namespace mySystem.ui
 					isHead = false;
 				}
 				if (charWidth > 0) {
-					charWidth = (float)font.stringWidthF(tmpTb.text_ + c) - tmpTb.width_;
+					charWidth = font.stringWidthF(tmpTb.text_ + c) - tmpTb.width_;
 					tmpTb.text_ += c;
 					tmpTb.width_ += charWidth;
 					xpos += charWidth;
