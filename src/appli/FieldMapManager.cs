@@ -95,34 +95,34 @@ namespace appli
                         }
                     }
                 }
-                for (int num3 = 0; num3 < this.mapData.Length; num3++)
+                for (int row = 0; row < this.mapData.Length; row++)
                 {
-                    for (int num4 = 0; num4 < this.mapData[num3].Length; num4++)
+                    for (int col = 0; col < this.mapData[row].Length; col++)
                     {
-                        if (this.mapData[num3][num4].defType == MapChip2.DEF_TYPE_FISHING_AREA)
+                        if (this.mapData[row][col].defType == MapChip2.DEF_TYPE_FISHING_AREA)
                         {
-                            List<object> list2 = new List<object>();
-                            this.searchConnectChip(list2, this.mapData[num3][num4].connectID, num4, num3);
+                            List<object> areaChips = new List<object>();
+                            this.searchConnectChip(areaChips, this.mapData[row][col].connectID, col, row);
                             this.initSearchFlag();
-                            int num5 = 0;
-                            int num6 = 0;
-                            for (int num7 = 0; num7 < list2.Count; num7++)
+                            int lakeCount = 0;
+                            int largeRiverCount = 0;
+                            for (int i = 0; i < areaChips.Count; i++)
                             {
-                                MapChip2 mapChip = (MapChip2)list2[num7];
+                                MapChip2 mapChip = (MapChip2)areaChips[i];
                                 if (mapChip.defType == MapChip2.DEF_TYPE_FISHING_AREA && mapChip.fishingAreaType == MapChip2.FISHING_AREA_TYPE_LAKE)
                                 {
-                                    num5++;
+                                    lakeCount++;
                                 }
                                 if (mapChip.defType == MapChip2.DEF_TYPE_FISHING_AREA && mapChip.fishingAreaType == MapChip2.FISHING_AREA_TYPE_LARGE_RIVER)
                                 {
-                                    num6++;
+                                    largeRiverCount++;
                                 }
                             }
-                            if (num5 < 4)
+                            if (lakeCount < 4)
                             {
-                                for (int num8 = 0; num8 < list2.Count; num8++)
+                                for (int i = 0; i < areaChips.Count; i++)
                                 {
-                                    MapChip2 mapChip = (MapChip2)list2[num8];
+                                    MapChip2 mapChip = (MapChip2)areaChips[i];
                                     if (mapChip.defType == MapChip2.DEF_TYPE_FISHING_AREA && mapChip.fishingAreaType == MapChip2.FISHING_AREA_TYPE_LAKE)
                                     {
                                         if (AppData.DEBUG_PRINT)
@@ -134,11 +134,11 @@ namespace appli
                                     }
                                 }
                             }
-                            if (num6 < 4)
+                            if (largeRiverCount < 4)
                             {
-                                for (int num9 = 0; num9 < list2.Count; num9++)
+                                for (int i = 0; i < areaChips.Count; i++)
                                 {
-                                    MapChip2 mapChip = (MapChip2)list2[num9];
+                                    MapChip2 mapChip = (MapChip2)areaChips[i];
                                     if (mapChip.defType == MapChip2.DEF_TYPE_FISHING_AREA && mapChip.fishingAreaType == MapChip2.FISHING_AREA_TYPE_LARGE_RIVER)
                                     {
                                         if (AppData.DEBUG_PRINT)
@@ -154,50 +154,50 @@ namespace appli
                     }
                 }
                 this.initSearchFlag();
-                for (int num10 = 0; num10 < this.mapData.Length; num10++)
+                for (int row = 0; row < this.mapData.Length; row++)
                 {
-                    for (int num11 = 0; num11 < this.mapData[num10].Length; num11++)
+                    for (int col = 0; col < this.mapData[row].Length; col++)
                     {
-                        if (this.mapData[num10][num11].defType == MapChip2.DEF_TYPE_FISHING_AREA)
+                        if (this.mapData[row][col].defType == MapChip2.DEF_TYPE_FISHING_AREA)
                         {
-                            List<object> list3 = new List<object>();
-                            this.searchEqualDefTypeChip(list3, MapChip2.DEF_TYPE_FISHING_AREA, this.mapData[num10][num11].connectID, num11, num10);
-                            this.refreshWaterWay(list3);
+                            List<object> waterChips = new List<object>();
+                            this.searchEqualDefTypeChip(waterChips, MapChip2.DEF_TYPE_FISHING_AREA, this.mapData[row][col].connectID, col, row);
+                            this.refreshWaterWay(waterChips);
                         }
                     }
                 }
                 this.initSearchFlag();
-                for (int num12 = 0; num12 < this.mapData.Length; num12++)
+                for (int row = 0; row < this.mapData.Length; row++)
                 {
-                    for (int num13 = 0; num13 < this.mapData[num12].Length; num13++)
+                    for (int col = 0; col < this.mapData[row].Length; col++)
                     {
-                        if (this.mapData[num12][num13].connectID == -1 && this.mapData[num12][num13].defType == MapChip2.DEF_TYPE_FISHING_AREA && this.mapData[num12][num13].chipType != 33 && this.mapData[num12][num13].chipType != 32)
+                        if (this.mapData[row][col].connectID == -1 && this.mapData[row][col].defType == MapChip2.DEF_TYPE_FISHING_AREA && this.mapData[row][col].chipType != 33 && this.mapData[row][col].chipType != 32)
                         {
-                            this.cardEffectBalloon_.Add(this.createCardEffectBalloon(this.mapData[num12][num13].pos));
-                            this.mapData[num12][num13].init(32);
-                            this.mapData[num12][num13].fishingAreaType = MapChip2.FISHING_AREA_TYPE_POND;
+                            this.cardEffectBalloon_.Add(this.createCardEffectBalloon(this.mapData[row][col].pos));
+                            this.mapData[row][col].init(32);
+                            this.mapData[row][col].fishingAreaType = MapChip2.FISHING_AREA_TYPE_POND;
                         }
                     }
                 }
                 list = new List<object>();
                 this.searchConnectChip(list, chip.connectID, cellLocation[0], cellLocation[1]);
                 this.initSearchFlag();
-                int num14 = -1;
-                for (int num15 = 0; num15 < list.Count; num15++)
+                int areaLv = -1;
+                for (int i = 0; i < list.Count; i++)
                 {
-                    MapChip2 mapChip = (MapChip2)list[num15];
+                    MapChip2 mapChip = (MapChip2)list[i];
                     if (mapChip.defType == MapChip2.DEF_TYPE_FISHING_AREA)
                     {
-                        num14++;
+                        areaLv++;
                     }
                 }
-                for (int num16 = 0; num16 < list.Count; num16++)
+                for (int i = 0; i < list.Count; i++)
                 {
-                    MapChip2 mapChip = (MapChip2)list[num16];
+                    MapChip2 mapChip = (MapChip2)list[i];
                     if (mapChip.defType == MapChip2.DEF_TYPE_FISHING_AREA)
                     {
-                        mapChip.fishingAreaLv = num14;
-                        if (num14 == 3 && mapChip.fishingAreaType == MapChip2.FISHING_AREA_TYPE_RIVER)
+                        mapChip.fishingAreaLv = areaLv;
+                        if (areaLv == 3 && mapChip.fishingAreaType == MapChip2.FISHING_AREA_TYPE_RIVER)
                         {
                             mapChip.init(mapChip.chipType);
                             this.waterConnectType_ = FieldMapManager.WATER_CONNECT_TYPE_BIG_RIVER;
@@ -206,35 +206,35 @@ namespace appli
                         }
                     }
                 }
-                for (int num17 = 0; num17 < this.mapData.Length; num17++)
+                for (int row = 0; row < this.mapData.Length; row++)
                 {
-                    for (int num18 = 0; num18 < this.mapData[num17].Length; num18++)
+                    for (int col = 0; col < this.mapData[row].Length; col++)
                     {
-                        if (this.mapData[num17][num18].defType == MapChip2.DEF_TYPE_FISHING_AREA && !this.mapData[num17][num18].searchFindFlag)
+                        if (this.mapData[row][col].defType == MapChip2.DEF_TYPE_FISHING_AREA && !this.mapData[row][col].searchFindFlag)
                         {
-                            List<object> list4 = new List<object>();
-                            this.searchEqualDefTypeChip(list4, MapChip2.DEF_TYPE_FISHING_AREA, this.mapData[num17][num18].connectID, num18, num17);
+                            List<object> areaGroup = new List<object>();
+                            this.searchEqualDefTypeChip(areaGroup, MapChip2.DEF_TYPE_FISHING_AREA, this.mapData[row][col].connectID, col, row);
                             if (AppData.DEBUG_PRINT)
                             {
-                                Console.WriteLine("size=" + list4.Count);
+                                Console.WriteLine("size=" + areaGroup.Count);
                             }
-                            if (0 < list4.Count)
+                            if (0 < areaGroup.Count)
                             {
-                                int num19 = 0;
-                                for (int num20 = 0; num20 < list4.Count; num20++)
+                                int parentCount = 0;
+                                for (int i = 0; i < areaGroup.Count; i++)
                                 {
-                                    MapChip2 mapChip = (MapChip2)list4[num20];
+                                    MapChip2 mapChip = (MapChip2)areaGroup[i];
                                     if (mapChip.fishingAreaParent == AppData.YES)
                                     {
-                                        num19++;
+                                        parentCount++;
                                     }
                                 }
-                                if (num19 <= 0)
+                                if (parentCount <= 0)
                                 {
-                                    for (int num21 = 0; num21 < list4.Count; num21++)
+                                    for (int i = 0; i < areaGroup.Count; i++)
                                     {
-                                        MapChip2 mapChip = (MapChip2)list4[num21];
-                                        if (num21 == 0)
+                                        MapChip2 mapChip = (MapChip2)areaGroup[i];
+                                        if (i == 0)
                                         {
                                             mapChip.fishingAreaParent = AppData.YES;
                                         }
@@ -247,7 +247,7 @@ namespace appli
                             }
                             else
                             {
-                                this.mapData[num17][num18].fishingAreaParent = AppData.YES;
+                                this.mapData[row][col].fishingAreaParent = AppData.YES;
                             }
                         }
                     }
@@ -354,14 +354,14 @@ namespace appli
                         ObjectBase objectBase = (ObjectBase)this.cardEffectBalloon_[k];
                         if (objectBase.objType == ObjectBase.OBJ_TYPE_COL_ICON_ANIME && objectBase.moveIconDrawFlag)
                         {
-                            int num4 = 0;
+                            int bobY = 0;
                             if (0 < objectBase.moveIconWaitTime)
                             {
-                                int num5 = 360 / objectBase.moveIconWaitTime;
-                                num5 *= objectBase.moveIconWaitCount;
-                                num4 = 1 * MyCanvas.sin(num5 - 90) / 10000;
+                                int angle = 360 / objectBase.moveIconWaitTime;
+                                angle *= objectBase.moveIconWaitCount;
+                                bobY = 1 * MyCanvas.sin(angle - 90) / 10000;
                             }
-                            this.gc_.drawImage(g, this.ap_.getCommonImg(AppData.COMMON_IMG_BALLOON), objectBase.drawInfo.x, objectBase.getMoveIconHeight(0) + num4, 0, 0, 50, 20);
+                            this.gc_.drawImage(g, this.ap_.getCommonImg(AppData.COMMON_IMG_BALLOON), objectBase.drawInfo.x, objectBase.getMoveIconHeight(0) + bobY, 0, 0, 50, 20);
                         }
                     }
                 }
@@ -375,45 +375,45 @@ namespace appli
             }
             private List<object> _getMagicSquareRange(int connectID, int px, int py)
             {
-                int num = MapChip2.connectPanel[0].Length;
-                int num2 = MapChip2.connectPanel[0][0].Length;
-                Vector2D[][] array = new Vector2D[num][];
-                for (int i = 0; i < array.Length; i++)
+                int rows = MapChip2.connectPanel[0].Length;
+                int cols = MapChip2.connectPanel[0][0].Length;
+                Vector2D[][] cells = new Vector2D[rows][];
+                for (int i = 0; i < cells.Length; i++)
                 {
-                    array[i] = new Vector2D[num2];
+                    cells[i] = new Vector2D[cols];
                 }
                 List<object> list = new List<object>();
-                for (int j = 0; j < num; j++)
+                for (int j = 0; j < rows; j++)
                 {
-                    for (int k = 0; k < num2; k++)
+                    for (int k = 0; k < cols; k++)
                     {
                         if (this.mapArrayRangeCheck(px + k, py + j) && this.mapData[py + j][px + k].connectID == connectID && this.mapData[py + j][px + k].defType == MapChip2.DEF_TYPE_FISHING_AREA)
                         {
-                            array[j][k] = new Vector2D(px + k, py + j);
+                            cells[j][k] = new Vector2D(px + k, py + j);
                         }
                     }
                 }
-                int num3 = 0;
-                for (int l = 0; l < num; l++)
+                int matchCount = 0;
+                for (int l = 0; l < rows; l++)
                 {
-                    for (int m = 0; m < num2; m++)
+                    for (int m = 0; m < cols; m++)
                     {
-                        if (MapChip2.connectPanel[0][l][m] == 1 && array[l][m] != null)
+                        if (MapChip2.connectPanel[0][l][m] == 1 && cells[l][m] != null)
                         {
-                            num3++;
-                            list.Add(this.mapData[array[l][m].y][array[l][m].x]);
+                            matchCount++;
+                            list.Add(this.mapData[cells[l][m].y][cells[l][m].x]);
                         }
                     }
                 }
-                int num4 = 0;
+                int requiredCount = 0;
                 for (int n = 0; n < MapChip2.connectPanel[0].Length; n++)
                 {
-                    for (int num5 = 0; num5 < MapChip2.connectPanel[0][n].Length; num5++)
+                    for (int col = 0; col < MapChip2.connectPanel[0][n].Length; col++)
                     {
-                        num4 += MapChip2.connectPanel[0][n][num5];
+                        requiredCount += MapChip2.connectPanel[0][n][col];
                     }
                 }
-                if (num3 == num4)
+                if (matchCount == requiredCount)
                 {
                     return list;
                 }
@@ -435,16 +435,16 @@ namespace appli
                 {
                     if (this.ap_.player.openService[i] == AppData.YES)
                     {
-                        int num2 = 0;
+                        int usedCount = 0;
                         for (int j = 0; j < this.selectPanel_.setInfoOffice.Count; j++)
                         {
-                            int[] array = (int[])this.selectPanel_.setInfoOffice[j];
-                            if (array[0] == i)
+                            int[] info = (int[])this.selectPanel_.setInfoOffice[j];
+                            if (info[0] == i)
                             {
-                                num2++;
+                                usedCount++;
                             }
                         }
-                        if (num2 == 0)
+                        if (usedCount == 0)
                         {
                             this.officeList_.Add(new int[]
                             {
@@ -480,7 +480,7 @@ namespace appli
                         this.mapData[i][j].searchFindFlag = false;
                     }
                 }
-                int num = 0;
+                int connectRatio = 0;
                 for (int k = 0; k < list.Count; k++)
                 {
                     MapChip2 mapChip = (MapChip2)list[k];
@@ -488,13 +488,13 @@ namespace appli
                     {
                         if ((mapChip.defType == MapChip2.DEF_TYPE_FISHING_AREA && mapChip.fishingAreaParent == AppData.YES) || mapChip.defType != MapChip2.DEF_TYPE_FISHING_AREA)
                         {
-                            num += this.ap_.panelEventList[mapChip.getEventType()].connectAddParam;
+                            connectRatio += this.ap_.panelEventList[mapChip.getEventType()].connectAddParam;
                         }
                     }
                     mapChip.newFishBalloonCount = 0;
                     mapChip.cardBalloonCount = 0;
                 }
-                this.selectPanelConnectAddRatio_ = num;
+                this.selectPanelConnectAddRatio_ = connectRatio;
                 if (this.selectPanel_.chipType == MapChip2.TYPE_SEA_PORT)
                 {
                     this.deleteStewardWindow(ObjectBase.HITUJI_TALK_TYPE_CARD_BIRTH);
@@ -555,24 +555,24 @@ namespace appli
                     }
                     if (this.selectPanel_.defType == MapChip2.DEF_TYPE_GROUND)
                     {
-                        bool flag = this.selectPanel_.chipType == 0;
-                        int num2;
-                        if (flag)
+                        bool onlyCard = this.selectPanel_.chipType == MapChip2.TYPE_FIELD_0;
+                        int commandCount;
+                        if (onlyCard)
                         {
-                            num2 = 1;
+                            commandCount = 1;
                         }
                         else
                         {
-                            num2 = 2;
+                            commandCount = 2;
                         }
-                        this.selectMapCommand_ = new int[num2][];
-                        for (int num3 = 0; num3 < this.selectMapCommand_.Length; num3++)
+                        this.selectMapCommand_ = new int[commandCount][];
+                        for (int i = 0; i < this.selectMapCommand_.Length; i++)
                         {
-                            this.selectMapCommand_[num3] = new int[2];
+                            this.selectMapCommand_[i] = new int[2];
                         }
                         this.selectMapCommand_[0][0] = FieldMapManager.COMMAND_USE_CARD;
                         this.selectMapCommand_[0][1] = AppData.YES;
-                        if (!flag)
+                        if (!onlyCard)
                         {
                             this.selectMapCommand_[1][0] = FieldMapManager.COMMAND_WORK;
                             this.selectMapCommand_[1][1] = AppData.YES;
@@ -586,9 +586,9 @@ namespace appli
                             this.ap_.exeFixedEvent(AppData.EVENT_SELECT_INFO_OFFICE);
                         }
                         this.selectMapCommand_ = new int[1][];
-                        for (int num4 = 0; num4 < this.selectMapCommand_.Length; num4++)
+                        for (int i = 0; i < this.selectMapCommand_.Length; i++)
                         {
-                            this.selectMapCommand_[num4] = new int[2];
+                            this.selectMapCommand_[i] = new int[2];
                         }
                         this.selectMapCommand_[0][0] = FieldMapManager.COMMAND_INFO_CHANGE_SERVICE;
                         this.selectMapCommand_[0][1] = AppData.YES;
