@@ -726,7 +726,7 @@ namespace form
 			// Type 1 chooses the 75 px row width; the soft key 2 touch is registered after the
 			// rows with FLAG_MIN_PRIORITY.
 			drawMenu(g, 1);
-			appli.surface.GameView.addTouch(4, GameView.KEYID_SOFT2, TouchOption.create(TouchOption.FLAG_MIN_PRIORITY));
+			appli.surface.GameView.addTouch(GameView.ID_KEYCLICK, GameView.KEYID_SOFT2, TouchOption.create(TouchOption.FLAG_MIN_PRIORITY));
 		}
 
 		private void  addMenu(int menuId, int state)

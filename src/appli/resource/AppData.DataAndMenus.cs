@@ -2369,7 +2369,7 @@ namespace appli.resource
 
 		public static void smallLeftMoveArrow(Graphics g, int imgType, int type, int x, int y, int w, bool move, TouchOption opt, bool repeat)
 		{
-			appli.surface.GameView.addTouch(g, repeat ? 23 : 18, x - posTable[smallLRMoveArrowCount_] + MyCanvas.drawOffsetPos_x, y + 4 + MyCanvas.drawOffsetPos_y, (Seb)null, 3, GameView.KEYID_LEFT, opt);
+			appli.surface.GameView.addTouch(g, repeat ? GameView.ID_ARROWPRESS : GameView.ID_ARROW, x - posTable[smallLRMoveArrowCount_] + MyCanvas.drawOffsetPos_x, y + 4 + MyCanvas.drawOffsetPos_y, (Seb)null, 3, GameView.KEYID_LEFT, opt);
 		}
 
 		public static void smallLRMoveArrow(Graphics g, int imgType, int type, int x, int y, int w, bool move)

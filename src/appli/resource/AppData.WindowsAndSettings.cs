@@ -13,7 +13,7 @@ namespace appli.resource
 	{
 		public static void smallRightMoveArrow(Graphics g, int imgType, int type, int x, int y, int w, bool move, TouchOption opt, bool repeat)
 		{
-			appli.surface.GameView.addTouch(g, repeat ? 23 : 18, x + w + posTable[smallLRMoveArrowCount_] + MyCanvas.drawOffsetPos_x, y + 4 + MyCanvas.drawOffsetPos_y, null, 1, GameView.KEYID_RIGHT, opt);
+			appli.surface.GameView.addTouch(g, repeat ? GameView.ID_ARROWPRESS : GameView.ID_ARROW, x + w + posTable[smallLRMoveArrowCount_] + MyCanvas.drawOffsetPos_x, y + 4 + MyCanvas.drawOffsetPos_y, null, 1, GameView.KEYID_RIGHT, opt);
 		}
 
 		public static void smallLRMoveArrow(Graphics g, int imgType, int type, int x, int y, int w, int[] posTable, bool move, TouchOption leftOpt, TouchOption rightOpt, bool repeat)
@@ -72,7 +72,7 @@ namespace appli.resource
 
 		public static void smallTBMoveArrow(Graphics g, int imgType, int type, int x, int y, int h, bool move)
 		{
-			int[] array = new int[]
+			int[] posTable = new int[]
 			{
 				0,
 				0,
@@ -83,7 +83,7 @@ namespace appli.resource
 				1,
 				0
 			};
-			smallTBMoveArrow(g, imgType, type, x, y, h, array, move);
+			smallTBMoveArrow(g, imgType, type, x, y, h, posTable, move);
 		}
 
 		public static void smallTBMoveArrow(Graphics g, int imgType, int type, int x, int y, int h, int[] posTable, bool move)
@@ -105,7 +105,7 @@ namespace appli.resource
 			{
 				if (imgType == ARROW_TYPE_S)
 				{
-					appli.surface.GameView.addTouch(g, 30, x + MyCanvas.drawOffsetPos_x, y - posTable[smallTBMoveArrowCount_] + MyCanvas.drawOffsetPos_y, null, 2, GameView.KEYID_UP, upOpt);
+					appli.surface.GameView.addTouch(g, GameView.ID_ARROW_UD_PRESS, x + MyCanvas.drawOffsetPos_x, y - posTable[smallTBMoveArrowCount_] + MyCanvas.drawOffsetPos_y, null, 2, GameView.KEYID_UP, upOpt);
 				}
 				if (imgType == ARROW_TYPE_M)
 				{
@@ -116,7 +116,7 @@ namespace appli.resource
 			{
 				if (imgType == ARROW_TYPE_S)
 				{
-					appli.surface.GameView.addTouch(g, 30, x + MyCanvas.drawOffsetPos_x, y + h + posTable[smallTBMoveArrowCount_] + MyCanvas.drawOffsetPos_y, null, 0, GameView.KEYID_DOWN, downOpt);
+					appli.surface.GameView.addTouch(g, GameView.ID_ARROW_UD_PRESS, x + MyCanvas.drawOffsetPos_x, y + h + posTable[smallTBMoveArrowCount_] + MyCanvas.drawOffsetPos_y, null, 0, GameView.KEYID_DOWN, downOpt);
 				}
 				if (imgType == ARROW_TYPE_M)
 				{
@@ -132,25 +132,25 @@ namespace appli.resource
 				openTime = 3;
 			}
 			{
-				int num = 0;
-				while (num < T_Menu.Length)
+				int i = 0;
+				while (i < T_Menu.Length)
 				{
-					if (num == curPos)
+					if (i == curPos)
 					{
 						gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_MAIN_MENU), tx, ty + curPos * MENU_H, 0, MENU_H, MENU_W, MENU_H);
 					}
 					else
 					{
-						gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_MAIN_MENU), tx, ty + num * MENU_H, 0, 0, MENU_W * openTime / 3, MENU_H * openTime / 3);
+						gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_MAIN_MENU), tx, ty + i * MENU_H, 0, 0, MENU_W * openTime / 3, MENU_H * openTime / 3);
 					}
-					int num2 = ((int[][])menuExeList[num])[0][0];
-					gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_MENU_ICON), tx + 6, ty + 7 + num * MENU_H, 0, MENU_ICONS[num2] * 20, 20, 20);
-					if (checkMenuNewFlag(num2))
+					int menuId = ((int[][])menuExeList[i])[0][0];
+					gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_MENU_ICON), tx + 6, ty + 7 + i * MENU_H, 0, MENU_ICONS[menuId] * 20, 20, 20);
+					if (checkMenuNewFlag(menuId))
 					{
-						gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_NEW_ICON), tx + 47, ty + 21 + num * MENU_H);
+						gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_NEW_ICON), tx + 47, ty + 21 + i * MENU_H);
 					}
-					appli.surface.GameView.addTouch(g, 8, tx, ty + num * MENU_H, MENU_W, MENU_H, 131072 | num);
-					num++;
+					appli.surface.GameView.addTouch(g, GameView.ID_MAINMENU, tx, ty + i * MENU_H, MENU_W, MENU_H, GameView.VALUE_SELECT | i);
+					i++;
 				}
 			}
 			gc_.setColor(g, Graphics.WHITE);
@@ -164,7 +164,7 @@ namespace appli.resource
 				KeyAnimeT_ %= 100000;
 				gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_COMMON), tx + 63 + KeyAnimeT_ / 6 % 2, ty + 15 + curPos * MENU_H, 174, 50, 16, 10);
 			}
-			appli.surface.GameView.addTouch(4, GameView.KEYID_SOFT2, TouchOption.create(TouchOption.FLAG_MIN_PRIORITY));
+			appli.surface.GameView.addTouch(GameView.ID_KEYCLICK, GameView.KEYID_SOFT2, TouchOption.create(TouchOption.FLAG_MIN_PRIORITY));
 		}
 
 		public void drawSubMenu(Graphics g, string[] T_Menu, int tx, int ty, int curPos, int openTime, int parentTime)
@@ -176,24 +176,24 @@ namespace appli.resource
 				openTime = 3;
 			}
 			{
-				int num = 0;
-				while (num < T_Menu.Length)
+				int i = 0;
+				while (i < T_Menu.Length)
 				{
-					if (num == curPos)
+					if (i == curPos)
 					{
 						gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_SUB_MENU), tx, ty + curPos * MENU_H, 0, MENU_H, MENU_W, MENU_H);
 					}
 					else
 					{
-						gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_SUB_MENU), tx, ty + num * MENU_H, 0, 0, MENU_W * openTime / 3, MENU_H * openTime / 3);
+						gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_SUB_MENU), tx, ty + i * MENU_H, 0, 0, MENU_W * openTime / 3, MENU_H * openTime / 3);
 					}
-					int num2 = ((int[][])menuExeList[menuMainFocus_])[1][num];
-					if (checkMenuNewFlag(num2))
+					int menuId = ((int[][])menuExeList[menuMainFocus_])[1][i];
+					if (checkMenuNewFlag(menuId))
 					{
-						gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_NEW_ICON), tx + 47, ty + 21 + num * MENU_H);
+						gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_NEW_ICON), tx + 47, ty + 21 + i * MENU_H);
 					}
-					appli.surface.GameView.addTouch(g, 9, tx, ty + num * MENU_H, MENU_W, MENU_H, 131072 | num + 1000);
-					num++;
+					appli.surface.GameView.addTouch(g, GameView.ID_SUBMENU, tx, ty + i * MENU_H, MENU_W, MENU_H, GameView.VALUE_SELECT | i + 1000);
+					i++;
 				}
 			}
 			gc_.setColor(g, Graphics.WHITE);
@@ -225,56 +225,55 @@ namespace appli.resource
 			GameView instance = GameView.getInstance();
 			anchorPos[0] += (instance.getGameWidth() - 240) / 2;
 			anchorPos[1] += (instance.getGameHeight() - 15 - FieldMapManager.VIEW_Y - 18 - 240) / 2;
-			int num = anchorPos[0];
-			int num2 = anchorPos[1];
-			int num3 = 0;
-			num3 = ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getHeight();
+			int left = anchorPos[0];
+			int top = anchorPos[1];
+			int barH = ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getHeight();
 			gc_.setColor(g, 80, 80, 80);
-			gc_.drawRect(g, num, num2, w, h);
+			gc_.drawRect(g, left, top, w, h);
 			gc_.setColor(g, 228, 250, 227);
-			gc_.fillRect(g, num + 1, num2 + 1 + num3, w - 1, h - 1 - num3);
+			gc_.fillRect(g, left + 1, top + 1 + barH, w - 1, h - 1 - barH);
 			gc_.setColor(g, 144, 144, 144);
-			gc_.drawLine(g, num + w - 1, num2 + 1, num + w - 1, num2 + h - 1);
-			gc_.drawLine(g, num + 1, num2 + h - 1, num + w - 1, num2 + h - 1);
-			int num4 = buttonNum * 18;
+			gc_.drawLine(g, left + w - 1, top + 1, left + w - 1, top + h - 1);
+			gc_.drawLine(g, left + 1, top + h - 1, left + w - 1, top + h - 1);
+			int buttonAreaH = buttonNum * 18;
 			if (type == WINDOW_TYPE_NORMAL)
 			{
-				drawBox(g, num + 7 - 1, num2 + 6 - 1 + num3, w - 12, h - 12 - num3 - num4);
+				drawBox(g, left + 7 - 1, top + 6 - 1 + barH, w - 12, h - 12 - barH - buttonAreaH);
 			}
 			if (type == WINDOW_TYPE_TALK)
 			{
-				drawBox(g, num + 11, num2 + num3 + 12, w - 22, h - num3 - num4 - 26 + 3);
+				drawBox(g, left + 11, top + barH + 12, w - 22, h - barH - buttonAreaH - 26 + 3);
 			}
 			if (type == WINDOW_TYPE_INFO)
 			{
-				drawBox(g, num + 9 + 1, num2 + num3 + 10 + 10 + 1, 201, 107);
+				drawBox(g, left + 9 + 1, top + barH + 10 + 10 + 1, 201, 107);
 			}
 			if (type == WINDOW_TYPE_INFO_ADD_SCROLLBAR)
 			{
-				drawBox(g, num + 9 + 1, num2 + num3 + 10 + 10 + 1, 197, 107);
+				drawBox(g, left + 9 + 1, top + barH + 10 + 10 + 1, 197, 107);
 			}
 			if (type == WINDOW_TYPE_NEWS)
 			{
-				drawBox(g, num + 7 - 1, num2 + num3 + 37, 176, 124);
+				drawBox(g, left + 7 - 1, top + barH + 37, 176, 124);
 			}
-			int num5 = w / ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getWidth();
-			int num6 = w - num5 * ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getWidth();
-			for (int i = 0; i < num5; i++)
+			int barTiles = w / ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getWidth();
+			int barRest = w - barTiles * ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getWidth();
+			for (int i = 0; i < barTiles; i++)
 			{
-				gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR), num + 1 + i * ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getWidth(), num2 + 1, 0, 0, ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getWidth(), ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getHeight());
+				gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR), left + 1 + i * ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getWidth(), top + 1, 0, 0, ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getWidth(), ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getHeight());
 			}
-			if (num6 != 0)
+			if (barRest != 0)
 			{
-				gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR), num + 1 + num5 * ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getWidth(), num2 + 1, 0, 0, num6 - 1, ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getHeight());
+				gc_.drawImage(g, ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR), left + 1 + barTiles * ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getWidth(), top + 1, 0, 0, barRest - 1, ap_.getCommonImg(COMMON_IMG_SYSTEM_WINDOW_BAR).getHeight());
 			}
 			gc_.setColor(g, 30, 30, 30);
-			gc_.drawAnchorString(g, title, num, num2 + 12 + 4, w, 0, MyCanvas.ANCHOR_WIDTH_CENTER);
+			gc_.drawAnchorString(g, title, left, top + 12 + 4, w, 0, MyCanvas.ANCHOR_WIDTH_CENTER);
 			if (s != null)
 			{
 				gc_.setColor(g, MyCanvas.DEFAULT_COLOR_BLACK);
 				for (int j = 0; j < s.Length; j++)
 				{
-					gc_.drawAnchorString(g, s[j], num, num2 + h - 9 + 2 + j * 18, w, 0, MyCanvas.ANCHOR_WIDTH_CENTER);
+					gc_.drawAnchorString(g, s[j], left, top + h - 9 + 2 + j * 18, w, 0, MyCanvas.ANCHOR_WIDTH_CENTER);
 				}
 			}
 			return anchorPos;
@@ -287,9 +286,7 @@ namespace appli.resource
 
 		public void DrawBox(Graphics g, int BoxX1, int BoxY1, int BoxX2, int BoxY2, int head)
 		{
-			int num = BoxX2 - BoxX1;
-			int num2 = BoxY2 - BoxY1;
-			drawBox(g, BoxX1, BoxY1, num, num2);
+			drawBox(g, BoxX1, BoxY1, BoxX2 - BoxX1, BoxY2 - BoxY1);
 		}
 
 		public static void drawBox(Graphics g, int x, int y, int w, int h)
@@ -308,10 +305,10 @@ namespace appli.resource
 			{
 				result = new int[2];
 			}
-			long num = x1 * (4096 - t) * (4096 - t) + 2L * x2 * t * (4096 - t) + x3 * t * t;
-			long num2 = y1 * (4096 - t) * (4096 - t) + 2L * y2 * t * (4096 - t) + y3 * t * t;
-			result[0] = (int)(num / 16777216L);
-			result[1] = (int)(num2 / 16777216L);
+			long bx = x1 * (4096 - t) * (4096 - t) + 2L * x2 * t * (4096 - t) + x3 * t * t;
+			long by = y1 * (4096 - t) * (4096 - t) + 2L * y2 * t * (4096 - t) + y3 * t * t;
+			result[0] = (int)(bx / 16777216L);
+			result[1] = (int)(by / 16777216L);
 			return result;
 		}
 
@@ -349,11 +346,11 @@ namespace appli.resource
 				{
 					string stamp = MyConnection.readStringToSp(dataInputStream);
 					systemSettingInfo_ = new int[SYSTEM_ALL_NUM];
-					int[] array = MyConnection.readIntArrayFromSp(dataInputStream);
-					Array.Copy(array, 0, systemSettingInfo_, 0, array.Length);
+					int[] savedInts = MyConnection.readIntArrayFromSp(dataInputStream);
+					Array.Copy(savedInts, 0, systemSettingInfo_, 0, savedInts.Length);
 					systemSettingString_ = new string[SYSTEMSTR_ALL_NUM];
-					string[] array2 = MyConnection.readStringArrayFromSp(dataInputStream);
-					Array.Copy(array2, 0, systemSettingString_, 0, array2.Length);
+					string[] savedStrings = MyConnection.readStringArrayFromSp(dataInputStream);
+					Array.Copy(savedStrings, 0, systemSettingString_, 0, savedStrings.Length);
 					playPointMaxMoney = MyConnection.readLongFromSp(dataInputStream);
 					playPoint = MyConnection.readIntArrayFromSp(dataInputStream);
 					stamp = MyConnection.readStringToSp(dataInputStream);
