@@ -10,13 +10,6 @@ using mySystem.lib.counter;
 using mySystem.lib.geom;
 using appli.resource;
 
-using st = System.String;
-using dl = System.Diagnostics.Debug;
-using ag = System.Collections.Generic;
-
-using sc = appli.surface;
-using ob = appli.objectBase;
-
 namespace appli.resource{
 	//=========================================================================
 	//=========================================================================
@@ -87,7 +80,7 @@ namespace appli.resource{
 				for(var i = 0; i < workEndAddPoint_.Length; i++) {
 					if(0 < workEndAddPoint_[i]) {
 						gc_.setClip(g, 203, 54+16*i, 18, 13);
-						var nbStr = st.Empty;
+						var nbStr = string.Empty;
 						if(workEndAddPoint_[i] < 0) {
 							nbStr = "-" + workEndAddPoint_[i];
 							gc_.setColor(g, MyCanvas.DEFAULT_COLOR_RED);
@@ -176,21 +169,21 @@ namespace appli.resource{
 					var outputList = new List<object>();
 					if(workEndNewHarvest_ == AppData.YES) { //新しい収穫量が発生か？
 						if(workEndLvUpWorkPoint_ != 0) {
-							outputList.Add((string)string.Copy("资材的收获量  "+
-								workEndLvUpWorkPoint_+"上升"));
+							outputList.Add("资材的收获量  "+
+								workEndLvUpWorkPoint_+"上升");
 						}
 						if(workEndLvUpFoodPoint_ != 0) {
-							outputList.Add((string)string.Copy("饵料的收获量  "+
-								workEndLvUpFoodPoint_+"上升"));
+							outputList.Add("饵料的收获量  "+
+								workEndLvUpFoodPoint_+"上升");
 						}
 					}
 					if(workEndNewOpenWork_ == AppData.YES) { //新しい工事か？
-						outputList.Add(string.Copy("改良工事的种类增加了"));
+						outputList.Add("改良工事的种类增加了");
 					}
 
 					gc_.setColor(g, MyCanvas.DEFAULT_COLOR_BLUE);
 					for(var i = 0; i < outputList.Count; i++) {
-						var str = (st)outputList[i];
+						var str = (string)outputList[i];
 						gc_.drawAnchorString(g, str,
 							0,134+16*i,
 							drawPos_x,0,MyCanvas.ANCHOR_WIDTH_CENTER);
@@ -230,8 +223,8 @@ namespace appli.resource{
 
 			mapChip.draw(g, 15, 43);
 
-			st[] str = MyCanvas.split(AppData.STRTBL[AppData.STR_TOUR_DETAILS], ",");
-			st[] str2 = new st[]{
+			string[] str = MyCanvas.split(AppData.STRTBL[AppData.STR_TOUR_DETAILS], ",");
+			string[] str2 = new string[]{
 				(""+mapChip.defParamSightseeing),
 				(""+mapChip.defParamNature),
 				(""+mapChip.defPramaPopular),
@@ -298,7 +291,7 @@ namespace appli.resource{
 			}
 
 			if(proTourDetailsExeNum_ == IN_PROCESS_RUN) {
-				gc_.setSoftLabel(st.Empty, AppData.STRTBL[AppData.STR_MODORU]);
+				gc_.setSoftLabel(string.Empty, AppData.STRTBL[AppData.STR_MODORU]);
 
 				//キャンセル
 				if(gc_.getKeyD(MyCanvas.KEY_SOFT_2) == true) {
