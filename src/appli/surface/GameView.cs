@@ -346,9 +346,9 @@ namespace appli.surface {
 			}
 			// スクロールバを最大表示にするとき、領域を調整する
 			if (scroll != null) {
-				int a1 = scroll.option.args[0];		// 全体数
-				int a2 = scroll.option.args[1];		// 表示可能数
-				if (a1 <= a2) {
+				int all = scroll.option.args[0];		// 全体数
+				int shw = scroll.option.args[1];		// 表示可能数
+				if (all <= shw) {
 					scroll.option.flag_ |= TouchOption.FLAG_MIN_PRIORITY;
 					scroll.x += 20;
 					for(int i=0;i<touchCount;++i) {
@@ -536,14 +536,14 @@ namespace appli.surface {
 				} else if (id == ID_VSCROLLBAR ||		// スクロールバー
 					id == ID_VSCROLLBAR2 ||				// 垂直スクロールバー2
 					id == ID_VSCROLLBAR3) {				// 垂直スクロールバー3
-					int a1 = opt.args[0];		// 全体数
-					int a2 = opt.args[1];		// 表示可能数
+					int all = opt.args[0];		// 全体数
+					int shw = opt.args[1];		// 表示可能数
 
 					bool bFirstTouch = checkFirstTouch(id, value);
 					int[] pos = null;
 
 					// 個数不足の場合にはタッチ無しにしておく
-					if (a1 <= a2) {
+					if (all <= shw) {
 						bFirstTouch = false;
 					}
 
@@ -554,11 +554,11 @@ namespace appli.surface {
 
 					addScrollMargin_ = opt != null && ((opt.flag_ & TouchOption.FLAG_SCROLL_BAR_ADD_MARGIN) != 0);
 					if (id == ID_VSCROLLBAR || id == ID_VSCROLLBAR2) {
-						pos = drawVerticalScroll(g,x,y,w,h,get(value),a1-1,a2, 
+						pos = drawVerticalScroll(g,x,y,w,h,get(value),all-1,shw, 
 						bFirstTouch, id == ID_VSCROLLBAR ? 0 : 1);
 					}
 					if (pos != null) {
-						if (bFirstTouch && a1 - a2 > 0) {
+						if (bFirstTouch && all - shw > 0) {
 							opt.flag_ |= TouchOption.FLAG_MAX_PRIORITY | TouchOption.FLAG_CANCEL_SCREEN_LIMIT;	// 優先度アップ
 							if (id == ID_VSCROLLBAR3) {
 								int cx = x;
@@ -584,7 +584,7 @@ namespace appli.surface {
 									cx += g.getRenderRect()[0] * 100 / getScaleRatio();		// 右上の描画基準座標は左上
 									cy += g.getRenderRect()[1] * 100 / getScaleRatio();		// 右上の描画基準座標は左上
 								}
-								opt.dragCell = new int[]{cx,cy,cw,ch, 0, a1, get(value), a2};	// ドラッグ領域
+								opt.dragCell = new int[]{cx,cy,cw,ch, 0, all, get(value), shw};	// ドラッグ領域
 							} else {
 								int cx = x;
 								int cy = y;
@@ -592,10 +592,10 @@ namespace appli.surface {
 									cx += g.getOriginX();
 									cy += g.getOriginY();
 								}
-								if (a2 == 1) {
-									opt.dragCell = new int[]{cx,cy,w,h, 0, a1};	// ドラッグ領域
+								if (shw == 1) {
+									opt.dragCell = new int[]{cx,cy,w,h, 0, all};	// ドラッグ領域
 								} else {
-									opt.dragGridH = (h - pos[1]) / (a1 - a2);
+									opt.dragGridH = (h - pos[1]) / (all - shw);
 									if (opt.dragGridH <= 0) {
 										opt.dragGridH = 1;
 									}
