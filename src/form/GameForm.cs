@@ -125,7 +125,7 @@ public class GameForm : MyFormBase {
 		int type = e.type;
 		int value = e.component.value;
 		switch(id) {
-		case 17:
+		case GameView.ID_CAMERA:
 			ap_.fieldMapMana.onTouchCamera(type, value, e);
 			return false;
 		}

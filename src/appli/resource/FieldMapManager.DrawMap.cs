@@ -43,7 +43,7 @@ namespace appli.resource {
 				MyCanvas.useCamera();
 				MyCanvas.setCamera(new Vector2D(camX_ * 4096, camY_ * 4096));
 				MyCanvas.useCamera();
-				if (proExeNum_ != PRO_USE_CARD_MODE && cursorInvisibleCount_ < 32) {
+				if (proExeNum_ != PRO_USE_CARD_MODE && cursorInvisibleCount_ < CURSOR_HIDE) {
 					int nowScale = g.getScale();
 					g.scale(scale_ * view_.getScaleRatio() / 100, false);
 					MapChip2 mc = getMapChip(arrayPos_.x, arrayPos_.y);

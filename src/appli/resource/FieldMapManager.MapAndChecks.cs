@@ -1787,14 +1787,14 @@ namespace appli.resource
 		{
 			if (createTourExeNum_ == CREATE_TOUR_PLACE)
 			{
-				if (view_.checkFirstTouch(17))
+				if (view_.checkFirstTouch(GameView.ID_CAMERA))
 				{
-					GameView.addTouch(g, 17, -1000, -1000, 2000, 2000, 0,
+					GameView.addTouch(g, GameView.ID_CAMERA, -1000, -1000, 2000, 2000, 0,
 						TouchOption.drag(1, 1).flag(TouchOption.FLAG_CANCEL_SCREEN_LIMIT | TouchOption.FLAG_TOP_PRIORITY));
 				}
 				else
 				{
-					GameView.addTouch(g, 17, VIEW_X, VIEW_Y, VIEW_W, MAP_VIEW_AREA_H, 0, TouchOption.drag(1, 1));
+					GameView.addTouch(g, GameView.ID_CAMERA, VIEW_X, VIEW_Y, VIEW_W, MAP_VIEW_AREA_H, 0, TouchOption.drag(1, 1));
 				}
 				gc_.setClip(g, MAP_VIEW_AREA_X, MAP_VIEW_AREA_Y, MAP_VIEW_AREA_W, MAP_VIEW_AREA_H);
 				int scaleBak = g.getScale();

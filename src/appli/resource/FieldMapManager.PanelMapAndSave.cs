@@ -33,7 +33,7 @@ namespace appli.resource
 			g.scale(scale_ * view_.getScaleRatio() / 100, false);
 
 
-			if (cursorInvisibleCount_ < 32 && cursorChip != null)
+			if (cursorInvisibleCount_ < CURSOR_HIDE && cursorChip != null)
 			{
 				searchConnectChip(connectInfo_, cursorChip.connectID, arrayPos_.x, arrayPos_.y);
 
@@ -855,13 +855,13 @@ namespace appli.resource
 				{
 					if (ap_.subEvent.Count == 0)
 					{
-						if (view_.checkFirstTouch(17))
+						if (view_.checkFirstTouch(GameView.ID_CAMERA))
 						{
-							GameView.addTouch(gc, 17, -1000, -1000, 2000, 2000, 0, TouchOption.drag(1, 1).flag(TouchOption.FLAG_CANCEL_SCREEN_LIMIT | TouchOption.FLAG_TOP_PRIORITY));
+							GameView.addTouch(gc, GameView.ID_CAMERA, -1000, -1000, 2000, 2000, 0, TouchOption.drag(1, 1).flag(TouchOption.FLAG_CANCEL_SCREEN_LIMIT | TouchOption.FLAG_TOP_PRIORITY));
 						}
 						else
 						{
-							GameView.addTouch(gc, 17, VIEW_X, VIEW_Y, VIEW_W, MAP_VIEW_AREA_H, 0, TouchOption.drag(1, 1));
+							GameView.addTouch(gc, GameView.ID_CAMERA, VIEW_X, VIEW_Y, VIEW_W, MAP_VIEW_AREA_H, 0, TouchOption.drag(1, 1));
 						}
 					}
 				}
