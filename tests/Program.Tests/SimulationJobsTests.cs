@@ -4,7 +4,7 @@ using appli.resource;
 using UnityEngine;
 using Xunit;
 
-// Simulation jobs (J27-J38) walked on the map of a new game. Time is moved forward by the game's own
+// Simulation jobs walked on the map of a new game. Time is moved forward by the game's own
 // tick (FieldMapManager.process, as the game-speed setting calls it) or by setting the calendar close
 // to the moment a rule fires, as a save from later in the game would.
 public class SimulationJobsTests
@@ -58,7 +58,7 @@ public class SimulationJobsTests
 	}
 
 	[Fact]
-	public void J27_TourReminderOpensTheTourListAndAnEndedTourReportsItsGuests()
+	public void TourReminderOpensTheTourListAndAnEndedTourReportsItsGuests()
 	{
 		using (Game g = start()) {
 			FieldMapManager map = ap.fieldMapMana;
@@ -89,7 +89,7 @@ public class SimulationJobsTests
 	}
 
 	[Fact]
-	public void J28_J29_VisitorsPayAndWorkersHarvest()
+	public void VisitorsPayAndWorkersHarvest()
 	{
 		using (Game g = start()) {
 			int food = pl.getFoodsNum();
@@ -105,7 +105,7 @@ public class SimulationJobsTests
 	}
 
 	[Fact]
-	public void J30_MonthEndShowsSalesUpkeepAndBalance()
+	public void MonthEndShowsSalesUpkeepAndBalance()
 	{
 		using (Game g = start()) {
 			weekEnds(3);
@@ -119,7 +119,7 @@ public class SimulationJobsTests
 	}
 
 	[Fact]
-	public void J31_ResearchBudgetSetInTheMenuCompletesTheResearch()
+	public void ResearchBudgetSetInTheMenuCompletesTheResearch()
 	{
 		using (Game g = start()) {
 			pl.openResearch[0][0] = AppData.YES;
@@ -146,7 +146,7 @@ public class SimulationJobsTests
 	}
 
 	[Fact]
-	public void J32_CaughtFishLetTheStewardFindANewServiceAtTheWeeklyCheck()
+	public void CaughtFishLetTheStewardFindANewServiceAtTheWeeklyCheck()
 	{
 		using (Game g = start()) {
 			int service = Array.FindIndex(ap.officeList, o => o.name == "钓鱼教室");
@@ -159,7 +159,7 @@ public class SimulationJobsTests
 	}
 
 	[Fact]
-	public void J33_TitleChallengeOpensAndIsWonWithItsReward()
+	public void TitleChallengeOpensAndIsWonWithItsReward()
 	{
 		using (Game g = start()) {
 			pl.stateList[Player.STATE_GUEST_YEAR] = 6;
@@ -176,7 +176,7 @@ public class SimulationJobsTests
 	}
 
 	[Fact]
-	public void J34_RankingCheckGivesAFishBookRank()
+	public void RankingCheckGivesAFishBookRank()
 	{
 		using (Game g = start()) {
 			pl.fishPictureBook[0][Player.FISHING_MAX_SIZE] = 10;
@@ -202,7 +202,7 @@ public class SimulationJobsTests
 	}
 
 	[Fact]
-	public void J35_CardShopSellsACardAndRefusesWhenTheBoxIsFull()
+	public void CardShopSellsACardAndRefusesWhenTheBoxIsFull()
 	{
 		using (Game g = start()) {
 			weekEnds(1);	// month 1 week 3 is the shop's day
@@ -223,7 +223,7 @@ public class SimulationJobsTests
 	}
 
 	[Fact]
-	public void J36_DatedNewsAndYearEndTalkComeThroughTheEventQueue()
+	public void DatedNewsAndYearEndTalkComeThroughTheEventQueue()
 	{
 		using (Game g = start()) {
 			weekEnds(39);	// year 1, month 11, week 1
@@ -239,7 +239,7 @@ public class SimulationJobsTests
 	}
 
 	[Fact]
-	public void J37_GuestsRaiseTheFunLevel()
+	public void GuestsRaiseTheFunLevel()
 	{
 		using (Game g = start()) {
 			Assert.True(until(g, "热闹度", 2000, 16), g.screenText());
@@ -252,7 +252,7 @@ public class SimulationJobsTests
 	}
 
 	[Fact]
-	public void J38_PlayPointsFollowTheGameAndTheHighScoreIsKept()
+	public void PlayPointsFollowTheGameAndTheHighScoreIsKept()
 	{
 		using (Game g = start()) {
 			pl.addMoney(2000000);

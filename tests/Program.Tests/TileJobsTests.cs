@@ -170,7 +170,7 @@ public class TileJobsTests
 				new[] { pond.defParamSightseeing, pond.defParamNature, pond.defPramaPopular });	// the species' bonus of its stocking goes too
 			g.run("key Return", "frames 10", "key Return", "frames 10");	// nothing caught yet: SELECT only goes back
 			Assert.Equal(0, pond.setFishInfo.Count);
-			ap().player.fishPictureBook[id][Player.FISHING_NUM] = 1;		// as after a catch (J26)
+			ap().player.fishPictureBook[id][Player.FISHING_NUM] = 1;		// as after a catch
 			g.run("key S", "frames 10", "key Return", "frames 10", "key Return", "frames 10");
 			Assert.Contains("图鉴", g.screenText());
 			g.run("key Return", "frames 10");
