@@ -326,19 +326,19 @@ namespace form
 			        // load sound
 					ji = new JarInflater(RecordStore.readRecord(appli.resource.AppData.RS_RESOURCE, appli.resource.AppData.RSRES_SOUND));
 			        fileList = StringUtil.loadStringArray(ji, "bgmlist.txt", true);
-			        MediaSound[] ms = new MediaSound[fileList.Length];
+			        MediaSound[] bgmSounds = new MediaSound[fileList.Length];
 			        for (int i = 0; i < fileList.Length; i++) {
-			            ms[i] = MediaManager.getSound(fileList[i]);
-			            ms[i].use();
+			            bgmSounds[i] = MediaManager.getSound(fileList[i]);
+			            bgmSounds[i].use();
 			        }
 			        fileList = MyConnection.loadStringArray(ji, "selist.txt", "\n");
-			        MediaSound[] ms2 = new MediaSound[fileList.Length];
+			        MediaSound[] seSounds = new MediaSound[fileList.Length];
 			        for (int i = 0; i < fileList.Length; i++) {
-			            ms2[i] = MediaManager.getSound(fileList[i]);
-			            ms2[i].use();
+			            seSounds[i] = MediaManager.getSound(fileList[i]);
+			            seSounds[i].use();
 			        }
 					// サウンド初期化
-					ap_.sndManager = new mySystem.resource.SoundManager(ms2, ms, 0 , 0);
+					ap_.sndManager = new mySystem.resource.SoundManager(seSounds, bgmSounds, 0 , 0);
 					ap_.sndManager.getAudioPresenter();
 		            ap_.sndManager.setVol(mySystem.resource.SoundManager.SOUND_SE, mySystem.resource.SoundManager.toVol(ap_.systemSettingInfo_[appli.resource.AppData.SYSTEM_SE_VOLUME]));
 		            ap_.sndManager.setVol(mySystem.resource.SoundManager.SOUND_BGM, mySystem.resource.SoundManager.toVol(ap_.systemSettingInfo_[appli.resource.AppData.SYSTEM_BGM_VOLUME]));

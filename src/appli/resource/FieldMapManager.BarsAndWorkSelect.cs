@@ -42,14 +42,14 @@ namespace appli.resource
 					, 110  , 21);
 
 				int day = ap_.player.stateList[Player.STATE_DAY];
-				int yaer = (day / 48) + 1;
+				int year = (day / 48) + 1;
 				
-				int day2 = ((day / 4) - ((day / 48)* 12)) + 1;
+				int month = ((day / 4) - ((day / 48)* 12)) + 1;
 				
-				int d1 = (day % 4) + 1;
+				int week = (day % 4) + 1;
 				
 				// year
-				int[] score = AppData.colScore_4(yaer);
+				int[] score = AppData.colScore_4(year);
 				bool drawFlag = true;
 				for (int i = 1; i < score.Length; i++) {
 					drawFlag = true;
@@ -74,11 +74,11 @@ namespace appli.resource
 				}
 				
 				// month
-				if ((day2 / 10) != 0) {
+				if ((month / 10) != 0) {
 					gc_.drawImage(clip, ap_.getCommonImg(AppData.COMMON_IMG_MENU_LIST)
 						, 47
 						, 4
-						, 40 + ((day2 / 10) * 10)
+						, 40 + ((month / 10) * 10)
 						, 59
 						, 10
 						, 12);
@@ -87,7 +87,7 @@ namespace appli.resource
 				gc_.drawImage(clip, ap_.getCommonImg(AppData.COMMON_IMG_MENU_LIST)
 					, 57
 					, 4
-					, 40 + ((day2 % 10) * 10)
+					, 40 + ((month % 10) * 10)
 					, 59
 					, 10
 					, 12);
@@ -96,7 +96,7 @@ namespace appli.resource
 				gc_.drawImage(clip, ap_.getCommonImg(AppData.COMMON_IMG_MENU_LIST)
 					, 83
 					, 4
-					, 40 + (d1 * 10)
+					, 40 + (week * 10)
 					, 59
 					, 10
 					, 12);
@@ -187,17 +187,17 @@ namespace appli.resource
 		}
 
 		private void updateOffscreenBottomBar(Graphics front, bool flash) {
-			int num5 = apdat_.player.getAllCardsNum();
+			int allCards = apdat_.player.getAllCardsNum();
 			if (oldFoodNum_ != ap_.player.getFoodsNum() ||
 				oldWorkPoint_ != ap_.player.getWorkPoint() ||
-				num5 != oldCardAllNum_ ||
+				allCards != oldCardAllNum_ ||
 				oldHumanNum_ != ap_.player.stateList[Player.STATE_GUEST_YEAR] ||
 				flash
 				) {
 
 				oldFoodNum_ = ap_.player.getFoodsNum();
 				oldWorkPoint_ = ap_.player.getWorkPoint();
-				oldCardAllNum_ = num5;
+				oldCardAllNum_ = allCards;
 				oldHumanNum_ = humans_.Count;
 
 	            MyCanvas.unuseCamera();
@@ -234,7 +234,7 @@ namespace appli.resource
 
 				AppData.drawNumImage(clip,
 									ap_.getCommonImg(AppData.COMMON_IMG_MENU_LIST),
-									"" + num5,
+									"" + allCards,
 									131, ty + 3,
 									40, 71,
 									7, 9,

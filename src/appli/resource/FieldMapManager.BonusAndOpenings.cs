@@ -107,8 +107,8 @@ public partial class FieldMapManager
 			} else if (scr [0] == appli.script.Research.BONUS_SCR_CARD) {
 				// The two arguments are passed to addCard unchanged.
 				int category = scr [1];
-				int num1 = scr [2];
-				ap_.player.addCard (category, num1);
+				int count = scr [2];
+				ap_.player.addCard (category, count);
 			} else if (scr [0] == appli.script.Research.BONUS_SCR_FISH_ITEM) {
 				// The item's EXP is always reset to 0, but the owned flag and the menu's new mark
 				// are set only the first time; a repeat reward just clears the value.
@@ -731,8 +731,8 @@ public partial class FieldMapManager
 			int[] tempScr = scr [i];
 			if (tempScr [0] == appli.script.TitleList.BONUS_SCR_CARD) {
 				int category = tempScr [1];
-				int num2 = tempScr [2];
-				ap_.player.addCard (category, num2);
+				int count = tempScr [2];
+				ap_.player.addCard (category, count);
 				// The message names the card at tempScr[1] and shows tempScr[2] as the amount.
 				addStewardWindow (ap_.cardList [tempScr [1]].name + " " + tempScr [2] +  AppData.STRTBL[AppData.STR_MAI_OKURAREMASITA]   , false, appli.objectBase.ObjectBase.HITUJI_TALK_TYPE_OTHERS );
 			}

@@ -692,23 +692,23 @@ namespace appli.resource
 		public static FieldMapManager load(DataInputStream input)
 		{
 			FieldMapManager mapMana = null;
-			JarInflater o = null;
+			JarInflater mapPack = null;
 
 			try
 			{
-				o = new JarInflater(RecordStore.readRecord(AppData.RS_RESOURCE, AppData.RSRES_MAP));
-				string[] fieldMapList = StringUtil.loadStringArray(o, "map.txt", true);
-				string[] unlockData = StringUtil.loadStringArray(o, "unlockdat.txt", true);
+				mapPack = new JarInflater(RecordStore.readRecord(AppData.RS_RESOURCE, AppData.RSRES_MAP));
+				string[] fieldMapList = StringUtil.loadStringArray(mapPack, "map.txt", true);
+				string[] unlockData = StringUtil.loadStringArray(mapPack, "unlockdat.txt", true);
 				mapMana = new FieldMapManager();
 				mapMana.init(fieldMapList, unlockData);
 			}
 			catch (Exception ex) { throw ex; }
 			finally
 			{
-				if (o != null)
+				if (mapPack != null)
 				{
-					o.close();
-					o = null;
+					mapPack.close();
+					mapPack = null;
 				}
 			}
 

@@ -207,35 +207,35 @@ namespace appli.resource{
 			if(mapChip == null) {
 				mapChip = getMapChip(arrayPos_.x, arrayPos_.y);
 			}
-			int[] tourList2 = null;
+			int[] tour = null;
 			for(int i = 0; i < tourList.Count; i++) {
 				int[] temp = (int[])tourList[i];
 				if(temp[TOUR_INFO_POS_X] == mapChip.Apos.x &&
 					temp[TOUR_INFO_POS_Y] == mapChip.Apos.y) {
-					tourList2 = temp;
+					tour = temp;
 				}
 			}
 
 			int[] winOffsetPos = AppData.drawWindow(g, AppData.WINDOW_TYPE_NORMAL,
-				ap_.tourList[tourList2[TOUR_INFO_ID]].name,
+				ap_.tourList[tour[TOUR_INFO_ID]].name,
 				drawPos_x, drawPos_y, 1, null);
 			gc_.setOffsetPos(winOffsetPos[0], winOffsetPos[1]);
 
 			mapChip.draw(g, 15, 43);
 
-			string[] str = MyCanvas.split(AppData.STRTBL[AppData.STR_TOUR_DETAILS], ",");
-			string[] str2 = new string[]{
+			string[] labels = MyCanvas.split(AppData.STRTBL[AppData.STR_TOUR_DETAILS], ",");
+			string[] values = new string[]{
 				(""+mapChip.defParamSightseeing),
 				(""+mapChip.defParamNature),
 				(""+mapChip.defPramaPopular),
-				(""+MyCanvas.commaSeparate(tourList2[TOUR_INFO_PRICE])+AppData.STRTBL[AppData.STR_YEN])
+				(""+MyCanvas.commaSeparate(tour[TOUR_INFO_PRICE])+AppData.STRTBL[AppData.STR_YEN])
 			};
-			for(var i = 0; i < str.Length; i++) {
+			for(var i = 0; i < labels.Length; i++) {
 				gc_.setColor(g, MyCanvas.DEFAULT_COLOR_BLUE);
-				gc_.drawAnchorString(g, str[i], 112, 43+i*16,
+				gc_.drawAnchorString(g, labels[i], 112, 43+i*16,
 					38, 0, MyCanvas.ANCHOR_WIDTH_CENTER);
 				gc_.setColor(g, MyCanvas.DEFAULT_COLOR_BLACK);
-				gc_.drawAnchorString(g, str2[i], 160,
+				gc_.drawAnchorString(g, values[i], 160,
 					43+i*16, (4*16), 0, MyCanvas.ANCHOR_WIDTH_CENTER);
 			}
 
@@ -244,13 +244,13 @@ namespace appli.resource{
 			gc_.drawString(g, AppData.STRTBL[AppData.STR_RAIKYAKUSU], 58, 126);//来客数
 
 			gc_.setColor(g, MyCanvas.DEFAULT_COLOR_BLACK);
-			int op = tourList2[TOUR_OPEN_TIME];
+			int op = tour[TOUR_OPEN_TIME];
 			int year = op/48+1;
 			int month = op/4-op/48*12+1;
 			int week = op%4+1;
 			gc_.drawAnchorString(g, (""+year+AppData.STRTBL[AppData.STR_YEAR]+""+month+AppData.STRTBL[AppData.STR_MONTH]+""+week+AppData.STRTBL[AppData.STR_WEEK]), 113, 110,
 				39*2, 0, MyCanvas.ANCHOR_WIDTH_CENTER);
-			gc_.drawAnchorString(g, MyCanvas.commaSeparate(tourList2[TOUR_INFO_GUEST])+"人", 113, 126,
+			gc_.drawAnchorString(g, MyCanvas.commaSeparate(tour[TOUR_INFO_GUEST])+"人", 113, 126,
 				78, 0, MyCanvas.ANCHOR_WIDTH_CENTER);
 
 

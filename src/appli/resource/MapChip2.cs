@@ -499,32 +499,32 @@ namespace appli.resource
 					defPramaPopular = 0;
 				}
 
-				bool flag = false;
+				bool hasNewFish = false;
 				for (int i = 0; i < addNewFishID.Length; i++)
 				{
 					if (addNewFishID[i] != AppData.ERR_NUM)
 					{
-						flag = true;
+						hasNewFish = true;
 					}
 				}
-				if (flag && 0 < newFishBalloonCount) {
+				if (hasNewFish && 0 < newFishBalloonCount) {
 					newFishBalloonCount--;
 				} else {
 					newFishBalloonCount = 0;
 				}
 
-				bool flag2 = false;
+				bool hasCard = false;
 				for (int i = 0; i < fishingAreaCardList.Length; i++)
 				{
 					if (fishingAreaCardList[i] != AppData.ERR_NUM)
 					{
-						flag2 = true;
+						hasCard = true;
 					}
 				}
-				if (flag2 && newFishBalloonCount <= 0 && 0 < cardBalloonCount) {
+				if (hasCard && newFishBalloonCount <= 0 && 0 < cardBalloonCount) {
 					cardBalloonCount--;
 				}
-				if (!flag2) {
+				if (!hasCard) {
 					cardBalloonCount = 0;
 				}
 				if (workers != null)
