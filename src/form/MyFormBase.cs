@@ -157,14 +157,14 @@ namespace form
 			str = Math.Abs(value).ToString();
 
 			if( cs ){
-				string str2 =  str;
+				string digits =  str;
 				str = string.Empty;
 				int i;
-				for( i = 0 ; i < str2.Length ; i++ ){
+				for( i = 0 ; i < digits.Length ; i++ ){
 					if( i > 0 && i % 3 == 0 ){
 						str = "," + str;
 					}
-					str = str2[str2.Length - i - 1] + str;
+					str = digits[digits.Length - i - 1] + str;
 				}
 			}
 

@@ -113,16 +113,16 @@ public class RankForm : MyFormBase {
     for(int i=0;i<2;i++){
       g.drawImage(apdat_.commonImgMana_[AppData.COMMON_IMG_COMMON], ax+ 35+i*130-imgw/2, ay+107-imgh, imgx, imgy, imgw, imgh);
     }
-    string str1=apdat_.systemSettingString_[AppData.SYSTEMSTR_HIGHSCORE_NAME];
+    string playerName=apdat_.systemSettingString_[AppData.SYSTEMSTR_HIGHSCORE_NAME];
     dy=132;
     g.setColor(0, 0, 60);
-    g.drawString(str1, ax+100, ay+dy, Graphics.ANCHOR_CENTER);
+    g.drawString(playerName, ax+100, ay+dy, Graphics.ANCHOR_CENTER);
     dy=150;
     g.setColor(60, 100, 200);
     g.drawString("最高得分", ax+100-70, ay+dy);
-    string str2=UNI("P",localHigh);
+    string scoreText=UNI("P",localHigh);
     g.setColor(200, 100, 60);
-    g.drawString(str2, ax+200-30, ay+dy,Graphics.ANCHOR_RIGHT);
+    g.drawString(scoreText, ax+200-30, ay+dy,Graphics.ANCHOR_RIGHT);
 
     dy=170;
     int x=ax+100-53;

@@ -538,41 +538,41 @@ namespace form
 					}
 
 					int x = 29;
-					int w2 = 181;
-					int h2 = 41;
+					int slotW = 181;
+					int slotH = 41;
 
 					y += 4;
 
 					for (int n = 0; n < 2; n++) {
 						//枠
-						apdat_.DrawBox(g, x, y, x + w2, y + h2);
+						apdat_.DrawBox(g, x, y, x + slotW, y + slotH);
 						int date = apdat_.sysSave_.ints[(n == 0 ? AppData.SYSSAVEI_AUTO1_DATE : AppData.SYSSAVEI_SAVE1_DATE) + selectSave_];
 						if (date == -1 && n == 0) {
 							g.drawImage(apdat_.commonImgMana_[AppData.COMMON_IMG_SAVE_LOAD], x + 10 - 4, y + 15 - 2 - 10, 2, 23, 25, 20);
 							g.setColor(Graphics.getColorOfRGB(30, 30, 30));
-							g.drawString("无中断数据", 0 + x + w2 / 2 + 7, y + 15, Graphics.ANCHOR_CENTER);
+							g.drawString("无中断数据", 0 + x + slotW / 2 + 7, y + 15, Graphics.ANCHOR_CENTER);
 
 							g.setRenderMode(Graphics.OP_ADD, 128);
 							g.setColor(0, 0, 0);
-							g.fillRect(x, y, w2, h2);
+							g.fillRect(x, y, slotW, slotH);
 							g.setRenderMode();
 
 							if (selectSaveType_ == n && apdat_.isTopForm(this)) {
-								gc_.drawImage(g, ap_.getCommonImg(AppData.COMMON_IMG_COMMON), 7 + x + w2 - 40 - 11 + frame_ / 6 % 2, y + 21 - 4, 174, 50, 16, 10);
+								gc_.drawImage(g, ap_.getCommonImg(AppData.COMMON_IMG_COMMON), 7 + x + slotW - 40 - 11 + frame_ / 6 % 2, y + 21 - 4, 174, 50, 16, 10);
 							}
 						} else if (date == -1 && n == 1) {
 							if (selectSaveType_ == n) {
 								g.setColor(Graphics.getColorOfRGB(200, 200, 255));
-								g.fillRect(7 + x + w2 / 2 - 36 - 5, y + 15 - 1, 82, 14);
+								g.fillRect(7 + x + slotW / 2 - 36 - 5, y + 15 - 1, 82, 14);
 							}
 
-							GameView.addTouch(g, 10, x, y - 2, w2, h2 + 2, TOUCH_TYPE_SAVE | n);
+							GameView.addTouch(g, GameView.ID_LIST, x, y - 2, slotW, slotH + 2, TOUCH_TYPE_SAVE | n);
 
 							g.drawImage(apdat_.commonImgMana_[AppData.COMMON_IMG_SAVE_LOAD], x + 10, y + 15 - 10, 6, 3, 16, 16);
 							g.setColor(Graphics.getColorOfRGB(30, 30, 30));
-							g.drawString("空存档", 0 + x + w2 / 2 + 7, y + 15, Graphics.ANCHOR_CENTER);
+							g.drawString("空存档", 0 + x + slotW / 2 + 7, y + 15, Graphics.ANCHOR_CENTER);
 							if (selectSaveType_ == n && apdat_.isTopForm(this)) {
-								gc_.drawImage(g, ap_.getCommonImg(AppData.COMMON_IMG_COMMON), 7 + x + w2 - 40 - 11 + frame_ / 6 % 2, y + 21 - 4, 174, 50, 16, 10);
+								gc_.drawImage(g, ap_.getCommonImg(AppData.COMMON_IMG_COMMON), 7 + x + slotW - 40 - 11 + frame_ / 6 % 2, y + 21 - 4, 174, 50, 16, 10);
 							}
 						} else {
 							if (selectSaveType_ == n) {
@@ -580,7 +580,7 @@ namespace form
 								g.fillRect(7 + x + 90 - 42 - 5, y + 7 - 1, 94, 14);
 							}
 
-							GameView.addTouch(g, 10, x, y - 2, w2, h2 + 2, TOUCH_TYPE_SAVE | n, TouchOption.create(n == 1 ? TouchOption.FLAG_MARKER : 0));
+							GameView.addTouch(g, GameView.ID_LIST, x, y - 2, slotW, slotH + 2, TOUCH_TYPE_SAVE | n, TouchOption.create(n == 1 ? TouchOption.FLAG_MARKER : 0));
 
 							if (n == 0) {
 								g.drawImage(apdat_.commonImgMana_[AppData.COMMON_IMG_SAVE_LOAD], x + 10 - 4, y + 15 - 2 - 10, 2, 23, 25, 20);
@@ -613,27 +613,27 @@ namespace form
 					g.setOriginEnabled(false);
 
 					if (drawSubButton_) {
-						int y3 = view_.getGameHeight() - 92;
+						int btnY = view_.getGameHeight() - 92;
 
-						int w3 = 70;
-						int h3 = 32;
+						int btnW = 70;
+						int btnH = 32;
 
 						g.setColor(255, 255, 255);
 
-						int x5;
+						int btnX;
 
-						x5 = 33;
-						gc_.drawImage(g, ap_.getCommonImg(AppData.COMMON_IMG_SUB_MENU), x5, y3, 0, 0, w3, h3);
-						gc_.drawStringBold(g, "最初开始", x5 + 7, y3 + 10, Graphics.getColorOfRGB(50, 74, 132));
-						GameView.addTouch(g, 4, x5, y3, w3, h3, GameView.FLAG_RIGHT | GameView.KEYID_1);
+						btnX = 33;
+						gc_.drawImage(g, ap_.getCommonImg(AppData.COMMON_IMG_SUB_MENU), btnX, btnY, 0, 0, btnW, btnH);
+						gc_.drawStringBold(g, "最初开始", btnX + 7, btnY + 10, Graphics.getColorOfRGB(50, 74, 132));
+						GameView.addTouch(g, GameView.ID_KEYCLICK, btnX, btnY, btnW, btnH, GameView.FLAG_RIGHT | GameView.KEYID_1);
 
-						x5 = 137;
-						gc_.drawImage(g, ap_.getCommonImg(AppData.COMMON_IMG_SUB_MENU), x5, y3, 0, 0, w3, h3);
-						gc_.drawStringBold(g, "删除", x5 + 7, y3 + 10, Graphics.getColorOfRGB(50, 74, 132));
-						GameView.addTouch(g, 4, x5, y3, w3, h3, GameView.FLAG_RIGHT | GameView.KEYID_2);
+						btnX = 137;
+						gc_.drawImage(g, ap_.getCommonImg(AppData.COMMON_IMG_SUB_MENU), btnX, btnY, 0, 0, btnW, btnH);
+						gc_.drawStringBold(g, "删除", btnX + 7, btnY + 10, Graphics.getColorOfRGB(50, 74, 132));
+						GameView.addTouch(g, GameView.ID_KEYCLICK, btnX, btnY, btnW, btnH, GameView.FLAG_RIGHT | GameView.KEYID_2);
 					}
 
-					GameView.addTouch(g, 4, 0, 0, w, h, GameView.FLAG_RIGHT | GameView.KEYID_3, TouchOption.create(TouchOption.FLAG_MIN_PRIORITY));
+					GameView.addTouch(g, GameView.ID_KEYCLICK, 0, 0, w, h, GameView.FLAG_RIGHT | GameView.KEYID_3, TouchOption.create(TouchOption.FLAG_MIN_PRIORITY));
 				}
 			} else if (titleExeNum_ == TITEL_PRO_ERR) {
 				AppData.drawWindow(g, AppData.WINDOW_TYPE_NORMAL, AppData.STRTBL[AppData.STR_MESSAGE_L], 200, 110, 1, (string[])null);
@@ -708,7 +708,7 @@ namespace form
 			g.setRenderMode();
 
 			if (titleExeNum_ == TITLE_PRO_SELECT) {
-				GameView.addTouch(g, 4, x, y, TEXTURES[TEX_BUTTON_L][T_W], TEXTURES[TEX_BUTTON_L][T_H], GameView.FLAG_RIGHT | GameView.KEYID_SOFT1);
+				GameView.addTouch(g, GameView.ID_KEYCLICK, x, y, TEXTURES[TEX_BUTTON_L][T_W], TEXTURES[TEX_BUTTON_L][T_H], GameView.FLAG_RIGHT | GameView.KEYID_SOFT1);
 			}
 		}
 
@@ -727,7 +727,7 @@ namespace form
 			g.setRenderMode();
 
 			if (titleExeNum_ == TITLE_PRO_SELECT) {
-				GameView.addTouch(g, 4, x, y, TEXTURES[TEX_BUTTON_R][T_W], TEXTURES[TEX_BUTTON_R][T_H], GameView.FLAG_RIGHT | GameView.KEYID_SOFT2);
+				GameView.addTouch(g, GameView.ID_KEYCLICK, x, y, TEXTURES[TEX_BUTTON_R][T_W], TEXTURES[TEX_BUTTON_R][T_H], GameView.FLAG_RIGHT | GameView.KEYID_SOFT2);
 			}
 		}
 
@@ -816,17 +816,17 @@ namespace form
 			int v = c.value & 0xffff;
 
 			//Web
-			if (id == 4 && v == GameView.KEYID_SOFT2) {
-				if (t == 5) {
+			if (id == GameView.ID_KEYCLICK && v == GameView.KEYID_SOFT2) {
+				if (t == TouchEvent.TYPE_CLICK) {
 					canvas_.keyClick(v);
 				}
 
 				FormManager formMan_ = FormManager.getInstance();
 				bririlin.unity.form.FormBase topForm = formMan_.getTopForm();
-				if (t == 0) {
+				if (t == TouchEvent.TYPE_DOWN) {
 					webTouchBegin_ = java.lang.System.currentTimeMillis();
 				}
-				if (t == 13 && webTouchBegin_ > 0 && view_.checkFirstTouch(id) && topForm.getId() == AppData.FORMID_TITLE && ((java.lang.System.currentTimeMillis() - webTouchBegin_) > 5000)) {
+				if (t == TouchEvent.TOUCH_MOVE_E && webTouchBegin_ > 0 && view_.checkFirstTouch(id) && topForm.getId() == AppData.FORMID_TITLE && ((java.lang.System.currentTimeMillis() - webTouchBegin_) > 5000)) {
 					webTouchBegin_ = 0;
 					formMan_.push(new SpForm());
 					buttonStates_[BUTTON_R] = BUTTON_STATE_NONE;
