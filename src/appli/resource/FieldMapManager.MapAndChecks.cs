@@ -9,8 +9,8 @@
  *                 separated by commas (MapChip2.TYPE_*, e.g. 0 empty field, 18 hotel, 21 info
  *                 office, 24 road, 22 bus stop, 28 railway, 26 station, 32 pond, 31 sea port).
  *                 Every row has the same length; mapData[y][x] is the chip of line y, column x.
- *                 The map is square (drawPanelMap numbers chips k * rows + l) and at least 11 x 11,
- *                 because init fixes the lot (the cells the key cursor may reach) to 1..9.
+ *                 The map is at least 11 x 11, because init fixes the lot (the cells the key
+ *                 cursor may reach) to 1..9.
  *   unlockdat.txt the same shape: the unlock group of each chip. 0 = open from the start; n > 0 =
  *                 locked until a research bonus BONUS_SCR_MAP_OK n (or the train/sea bonuses, which
  *                 open chips 26-28 / 29-31 whatever their group) opens it.
@@ -1838,7 +1838,7 @@ namespace appli.resource
 					if (i < createTourList_.Count)
 					{
 						TourList tour = ap_.tourList[createTourList_[i]];
-						GameView.addTouch(g, 10, 13 + MyCanvas.drawOffsetPos_x, 31 + row * 16 + MyCanvas.drawOffsetPos_y, 203, 17, 131072 | row,
+						GameView.addTouch(g, GameView.ID_LIST, 13 + MyCanvas.drawOffsetPos_x, 31 + row * 16 + MyCanvas.drawOffsetPos_y, 203, 17, GameView.VALUE_SELECT | row,
 							TouchOption.create(TouchOption.FLAG_MARKER));
 						gc_.setColor(g, tour.openPrice <= ap_.player.getMoney() ? MyCanvas.DEFAULT_COLOR_BLACK : MyCanvas.DEFAULT_COLOR_RED);
 						gc_.drawString(g, tour.name, 18, 45 + row * 16);
